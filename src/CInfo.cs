@@ -1,0 +1,13 @@
+using System.Windows.Forms;
+
+namespace XConsole
+{
+    public class CInfo : CtlBase
+    {
+
+        public CInfo()
+        {
+        }
+
+    }
+}
