@@ -287,7 +287,7 @@ namespace XConsole
             }
             else
             {
-                strFolder = Application.StartupPath + "\\" + "XStartup.xcfg";
+                strFolder = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + "XStartup.xcfg";
             }
 
             // Open File
@@ -435,7 +435,7 @@ namespace XConsole
             }
             else
             {
-                strFile = Application.StartupPath + "\\" + "XStartup.xcfg";
+                strFile = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + "XStartup.xcfg";
             }
 
             tWrite = new XmlTextWriter(strFile, null);
@@ -500,7 +500,7 @@ namespace XConsole
             }
             else
             {
-                strFile = Application.StartupPath + "\\" + "XStartup.xdat";
+                strFile = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + "XStartup.xdat";
             }
 			
 
@@ -636,7 +636,7 @@ namespace XConsole
                 }
             }
 
-            int nDot = strFile.LastIndexOf("\\");
+            int nDot = strFile.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
             if (nDot < 0)
             {
                 nDot = 0;
@@ -767,7 +767,7 @@ namespace XConsole
 
             tWrite.Close();
 
-            int nDot = strFile.LastIndexOf("\\");
+            int nDot = strFile.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
             if (nDot < 0)
             {
                 nDot = 0;
@@ -940,7 +940,7 @@ namespace XConsole
             XmlDocument doc = new XmlDocument();
             XmlTextWriter tWrite;
 
-            int nDot = strFile.LastIndexOf("\\");
+            int nDot = strFile.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
             string strFolder = "";
             if (nDot >= 0)
             {
@@ -1038,7 +1038,7 @@ namespace XConsole
             }
             else
             {
-                strFolder = Application.StartupPath + "\\" + "XStartup.xcad";
+                strFolder = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + "XStartup.xcad";
             }
 
             // Clear wnd
@@ -1239,7 +1239,7 @@ namespace XConsole
             }
             else
             {
-                strFile = Application.StartupPath + "\\" + "XStartup.xcad";
+                strFile = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + "XStartup.xcad";
             }
 
             tWrite = new XmlTextWriter(strFile, null);
@@ -1299,7 +1299,7 @@ namespace XConsole
             nModCount = 0;
 
             // Open File
-            tRead = new XmlTextReader(Application.StartupPath + "\\" + "XStartup.xmod");
+            tRead = new XmlTextReader(Application.StartupPath + System.IO.Path.DirectorySeparatorChar + "XStartup.xmod");
             tRead.WhitespaceHandling = WhitespaceHandling.None;
             tRead.XmlResolver = null;
             try
@@ -1704,6 +1704,11 @@ namespace XConsole
             }
 
             return 0;
+        }
+
+        public int DatSet(string strTitle, int nDev, int nIO, int nCh, int nAux, int nDat)
+        {
+            return DatSet(strTitle, nDev, nIO, nCh, nAux, nDat, true, true);
         }
 
         public void DatSet(string strTitle, int nDev, int nIO, int nCh, int nAux, string str)

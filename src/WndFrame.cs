@@ -1145,7 +1145,7 @@ namespace XConsole
 			menuXPanel.Visible = true;
 			try
 			{
-				Icon = new Icon(Application.StartupPath+"\\system.ico");
+				Icon = new Icon(Application.StartupPath+System.IO.Path.DirectorySeparatorChar+"system.ico");
 			}
 			catch
 			{
@@ -1528,7 +1528,7 @@ namespace XConsole
             try
             {
                 Process myProcess = new Process();
-                myProcess.StartInfo.FileName = Application.StartupPath + "\\Help.pdf";
+                myProcess.StartInfo.FileName = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + "Help.pdf";
                 myProcess.StartInfo.CreateNoWindow = true;
                 myProcess.Start();
             }
