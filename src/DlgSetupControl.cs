@@ -29,29 +29,6 @@ namespace XConsole
 			sys = _sys;
 			strType = "";
 			InitializeComponent();
-
-			// Two columns of fields: the window and target on the left, the texts on the right
-			Control[] control = { textBoxWnd, comboBoxMod, comboBoxDev, comboBoxIO, comboBoxCh, comboBoxAux,
-				textBox1, textBox2, textBox3, textBox4, textBox5, textBox6 };
-			string[] strLabel = { "Window", "Module", "Device", "In/Out", "Channel", "Aux",
-				"Name", "Child ID", "Process", "Text Length", "Count", "Focus" };
-			for(int i = 0; i < control.Length; i++)
-			{
-				Label label = new Label();
-				label.AutoSize = true;
-				label.Location = new System.Drawing.Point(12 + (i / 6) * 250, 17 + (i % 6) * 26);
-				label.Text = strLabel[i];
-				control[i].Location = new System.Drawing.Point(90 + (i / 6) * 250, 14 + (i % 6) * 26);
-				control[i].Size = new System.Drawing.Size(150, 20);
-				control[i].TabIndex = i;
-				if(control[i] is ComboBox)
-				{
-					((ComboBox)control[i]).DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-					((ComboBox)control[i]).MaxDropDownItems = 16;
-				}
-				Controls.Add(label);
-				Controls.Add(control[i]);
-			}
 		}
 
 		protected override void Dispose( bool disposing )
@@ -78,6 +55,30 @@ namespace XConsole
 			this.buttonOK = new System.Windows.Forms.Button();
 			this.buttonCancel = new System.Windows.Forms.Button();
 			this.SuspendLayout();
+			// 
+			// the fields, two columns: the window and target on the left, the texts on the right
+			// 
+			System.Windows.Forms.Control[] control = { textBoxWnd, comboBoxMod, comboBoxDev, comboBoxIO, comboBoxCh, comboBoxAux,
+				textBox1, textBox2, textBox3, textBox4, textBox5, textBox6 };
+			string[] strLabel = { "Window", "Module", "Device", "In/Out", "Channel", "Aux",
+				"Name", "Child ID", "Process", "Text Length", "Count", "Focus" };
+			for(int i = 0; i < control.Length; i++)
+			{
+				System.Windows.Forms.Label label = new System.Windows.Forms.Label();
+				label.AutoSize = true;
+				label.Location = new System.Drawing.Point(12 + (i / 6) * 250, 17 + (i % 6) * 26);
+				label.Text = strLabel[i];
+				control[i].Location = new System.Drawing.Point(90 + (i / 6) * 250, 14 + (i % 6) * 26);
+				control[i].Size = new System.Drawing.Size(150, 20);
+				control[i].TabIndex = i;
+				if(control[i] is ComboBox)
+				{
+					((ComboBox)control[i]).DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+					((ComboBox)control[i]).MaxDropDownItems = 16;
+				}
+				this.Controls.Add(label);
+				this.Controls.Add(control[i]);
+			}
 			// 
 			// label1
 			// 

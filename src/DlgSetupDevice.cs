@@ -37,18 +37,12 @@ namespace XConsole
 			}
 			comboBoxDevNum.SelectedIndex = _nDev;
 
-			// The address fields: IP, gateway, subnet mask, four numbers each
 			TextBox[] textBoxAddress = { textBoxIP1, textBoxIP2, textBoxIP3, textBoxIP4, textBoxGateway1, textBoxGateway2, textBoxGateway3, textBoxGateway4,
 				textBoxSubnet1, textBoxSubnet2, textBoxSubnet3, textBoxSubnet4 };
 			for(i = 0; i < 12; i++)
 			{
 				int[] nAddress = (i < 4) ? _doc.nDevIP : (i < 8) ? _doc.nDevGateway : _doc.nDevSubnet;
-				textBoxAddress[i].Location = new System.Drawing.Point(100 + (i % 4) * 44, 73 + (i / 4) * 26);
-				textBoxAddress[i].Size = new System.Drawing.Size(38, 19);
-				textBoxAddress[i].MaxLength = 3;
-				textBoxAddress[i].TabIndex = 2 + i;
 				textBoxAddress[i].Text = _sys.NumToStr(nAddress[i % 4]);
-				Controls.Add(textBoxAddress[i]);
 			}
 			textBoxNetworkID.Text = _sys.NumToStr(_doc.nDevNetworkID);
 
@@ -93,6 +87,20 @@ namespace XConsole
 			this.buttonOK = new System.Windows.Forms.Button();
 			this.buttonCancel = new System.Windows.Forms.Button();
 			this.SuspendLayout();
+			// 
+			// the address fields: IP, gateway, subnet mask, four numbers each
+			// 
+			System.Windows.Forms.TextBox[] textBoxAddress = { this.textBoxIP1, this.textBoxIP2, this.textBoxIP3, this.textBoxIP4,
+				this.textBoxGateway1, this.textBoxGateway2, this.textBoxGateway3, this.textBoxGateway4,
+				this.textBoxSubnet1, this.textBoxSubnet2, this.textBoxSubnet3, this.textBoxSubnet4 };
+			for(int i = 0; i < 12; i++)
+			{
+				textBoxAddress[i].Location = new System.Drawing.Point(100 + (i % 4) * 44, 73 + (i / 4) * 26);
+				textBoxAddress[i].Size = new System.Drawing.Size(38, 19);
+				textBoxAddress[i].MaxLength = 3;
+				textBoxAddress[i].TabIndex = 2 + i;
+				this.Controls.Add(textBoxAddress[i]);
+			}
 			// 
 			// label1
 			// 

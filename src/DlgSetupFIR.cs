@@ -16,7 +16,7 @@ namespace XConsole
 		private System.Windows.Forms.GroupBox groupBoxLP;
 		private System.Windows.Forms.CheckBox checkBoxLP;
 		private System.Windows.Forms.NumericUpDown numericUpDownLP;
-		private System.Windows.Forms.Label label2;
+		private System.Windows.Forms.GroupBox groupBoxSteep;
 		private System.Windows.Forms.ComboBox comboBoxSteep;
 		private System.Windows.Forms.Button buttonClose;
 
@@ -71,11 +71,12 @@ namespace XConsole
 			this.groupBoxLP = new System.Windows.Forms.GroupBox();
 			this.checkBoxLP = new System.Windows.Forms.CheckBox();
 			this.numericUpDownLP = new System.Windows.Forms.NumericUpDown();
-			this.label2 = new System.Windows.Forms.Label();
+			this.groupBoxSteep = new System.Windows.Forms.GroupBox();
 			this.comboBoxSteep = new System.Windows.Forms.ComboBox();
 			this.buttonClose = new System.Windows.Forms.Button();
 			this.groupBoxHP.SuspendLayout();
 			this.groupBoxLP.SuspendLayout();
+			this.groupBoxSteep.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.numericUpDownHP)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.numericUpDownLP)).BeginInit();
 			this.SuspendLayout();
@@ -163,30 +164,32 @@ namespace XConsole
 			this.numericUpDownLP.Value = new decimal(new int[] { 20000, 0, 0, 0 });
 			this.numericUpDownLP.ValueChanged += new System.EventHandler(this.OnDatChanged);
 			// 
-			// label2
+			// groupBoxSteep
 			// 
-			this.label2.AutoSize = true;
-			this.label2.Location = new System.Drawing.Point(14, 159);
-			this.label2.Name = "label2";
-			this.label2.Size = new System.Drawing.Size(59, 12);
-			this.label2.TabIndex = 4;
-			this.label2.Text = "Steepness";
+			this.groupBoxSteep.BackColor = System.Drawing.Color.Transparent;
+			this.groupBoxSteep.Controls.Add(this.comboBoxSteep);
+			this.groupBoxSteep.Location = new System.Drawing.Point(8, 152);
+			this.groupBoxSteep.Name = "groupBoxSteep";
+			this.groupBoxSteep.Size = new System.Drawing.Size(240, 48);
+			this.groupBoxSteep.TabIndex = 4;
+			this.groupBoxSteep.TabStop = false;
+			this.groupBoxSteep.Text = "Steepness";
 			// 
 			// comboBoxSteep
 			// 
 			this.comboBoxSteep.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
 			this.comboBoxSteep.FormattingEnabled = true;
-			this.comboBoxSteep.Location = new System.Drawing.Point(92, 156);
+			this.comboBoxSteep.Location = new System.Drawing.Point(12, 18);
 			this.comboBoxSteep.Name = "comboBoxSteep";
-			this.comboBoxSteep.Size = new System.Drawing.Size(150, 20);
-			this.comboBoxSteep.TabIndex = 5;
+			this.comboBoxSteep.Size = new System.Drawing.Size(172, 20);
+			this.comboBoxSteep.TabIndex = 0;
 			this.comboBoxSteep.SelectedIndexChanged += new System.EventHandler(this.OnDatChanged);
 			// 
 			// buttonClose
 			// 
 			this.buttonClose.BackColor = System.Drawing.SystemColors.Control;
 			this.buttonClose.DialogResult = System.Windows.Forms.DialogResult.OK;
-			this.buttonClose.Location = new System.Drawing.Point(165, 188);
+			this.buttonClose.Location = new System.Drawing.Point(165, 210);
 			this.buttonClose.Name = "buttonClose";
 			this.buttonClose.Size = new System.Drawing.Size(83, 28);
 			this.buttonClose.TabIndex = 6;
@@ -200,13 +203,12 @@ namespace XConsole
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.BackColor = System.Drawing.SystemColors.ControlDark;
 			this.CancelButton = this.buttonClose;
-			this.ClientSize = new System.Drawing.Size(256, 226);
+			this.ClientSize = new System.Drawing.Size(256, 248);
 			this.Controls.Add(this.label1);
 			this.Controls.Add(this.comboBoxCh);
 			this.Controls.Add(this.groupBoxHP);
 			this.Controls.Add(this.groupBoxLP);
-			this.Controls.Add(this.label2);
-			this.Controls.Add(this.comboBoxSteep);
+			this.Controls.Add(this.groupBoxSteep);
 			this.Controls.Add(this.buttonClose);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
@@ -218,6 +220,7 @@ namespace XConsole
 			this.Text = "FIR Setup";
 			this.groupBoxHP.ResumeLayout(false);
 			this.groupBoxLP.ResumeLayout(false);
+			this.groupBoxSteep.ResumeLayout(false);
 			((System.ComponentModel.ISupportInitialize)(this.numericUpDownHP)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.numericUpDownLP)).EndInit();
 			this.ResumeLayout(false);
@@ -236,7 +239,7 @@ namespace XConsole
 			numericUpDownHP.Value = Math.Max(0, doc.DatGet("Int_XFF0", nDev, 1, nCh, 0)) + 20;
 			numericUpDownLP.Value = Math.Max(0, doc.DatGet("Int_XFF0", nDev, 1, nCh, 1)) + 20;
 			comboBoxSteep.SelectedIndex = Math.Max(0, Math.Min(doc.DatGet("Int_XTP0", nDev, 1, nCh, 0), comboBoxSteep.Items.Count - 1));
-			label2.Text = "Steepness (Out " + sys.NumToStr((nCh & ~1) + 1) + "-" + sys.NumToStr((nCh | 1) + 1) + ")";
+			groupBoxSteep.Text = "Steepness (Out " + sys.NumToStr((nCh & ~1) + 1) + "-" + sys.NumToStr((nCh | 1) + 1) + ")";
 			bLoad = false;
 		}
 

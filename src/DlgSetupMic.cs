@@ -22,35 +22,21 @@ namespace XConsole
 		public ComboBox comboBoxType6 = new ComboBox(), comboBoxGain6 = new ComboBox(); public CheckBox checkBoxPhantom6 = new CheckBox();
 		public ComboBox comboBoxType7 = new ComboBox(), comboBoxGain7 = new ComboBox(); public CheckBox checkBoxPhantom7 = new CheckBox();
 		public ComboBox comboBoxType8 = new ComboBox(), comboBoxGain8 = new ComboBox(); public CheckBox checkBoxPhantom8 = new CheckBox();
+		private Label[] labelIn = new Label[8];
+		private ComboBox[] comboBoxType, comboBoxGain;
+		private CheckBox[] checkBoxPhantom;
 
 		public DlgSetupMic(Doc _doc, int _nDev)
 		{
 			InitializeComponent();
 
 			// One row for each input: type (line, mic), phantom power, mic gain (MIC0's list)
-			ComboBox[] comboBoxType = { comboBoxType1, comboBoxType2, comboBoxType3, comboBoxType4, comboBoxType5, comboBoxType6, comboBoxType7, comboBoxType8 };
-			ComboBox[] comboBoxGain = { comboBoxGain1, comboBoxGain2, comboBoxGain3, comboBoxGain4, comboBoxGain5, comboBoxGain6, comboBoxGain7, comboBoxGain8 };
-			CheckBox[] checkBoxPhantom = { checkBoxPhantom1, checkBoxPhantom2, checkBoxPhantom3, checkBoxPhantom4, checkBoxPhantom5, checkBoxPhantom6, checkBoxPhantom7, checkBoxPhantom8 };
 			int nMod = _doc.ModIdx("MIC0");
 			int nCount = Math.Min(_doc.nDevChInCount[_nDev], 8);
 			for(int i = 0; i < 8; i++)
 			{
-				Label label = new Label();
-				label.AutoSize = true;
-				label.Location = new System.Drawing.Point(14, 37 + i * 26);
-				label.Text = "In " + (i + 1).ToString();
-				comboBoxType[i].DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-				comboBoxType[i].Location = new System.Drawing.Point(70, 34 + i * 26);
-				comboBoxType[i].Size = new System.Drawing.Size(80, 20);
-				comboBoxType[i].Items.AddRange(new object[] { "Line", "Mic" });
 				comboBoxType[i].SelectedIndex = _doc.bDevMicEnable[_nDev, i] ? 1 : 0;
-				checkBoxPhantom[i].Location = new System.Drawing.Point(170, 34 + i * 26);
-				checkBoxPhantom[i].Size = new System.Drawing.Size(60, 20);
-				checkBoxPhantom[i].Text = "+48V";
 				checkBoxPhantom[i].Checked = _doc.bDevMicPhantom[_nDev, i];
-				comboBoxGain[i].DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-				comboBoxGain[i].Location = new System.Drawing.Point(240, 34 + i * 26);
-				comboBoxGain[i].Size = new System.Drawing.Size(80, 20);
 				for(int j = 0; nMod >= 0 && j < _doc.mod[nMod].SelectionCount(); j++)
 				{
 					comboBoxGain[i].Items.Add(_doc.mod[nMod].GetSelectionStr(j));
@@ -60,10 +46,9 @@ namespace XConsole
 				{
 					comboBoxGain[i].SelectedIndex = nGain;
 				}
-				label.Visible = comboBoxType[i].Visible = checkBoxPhantom[i].Visible = comboBoxGain[i].Visible = i < nCount;
-				Controls.AddRange(new Control[] { label, comboBoxType[i], checkBoxPhantom[i], comboBoxGain[i] });
+				labelIn[i].Visible = comboBoxType[i].Visible = checkBoxPhantom[i].Visible = comboBoxGain[i].Visible = i < nCount;
 			}
-			buttonOK.Top = buttonCancel.Top = 42 + nCount * 26;
+			buttonOK.Top = buttonCancel.Top = comboBoxType[Math.Max(nCount, 1) - 1].Bottom + 12;
 			ClientSize = new System.Drawing.Size(ClientSize.Width, buttonOK.Bottom + 10);
 		}
 
@@ -88,7 +73,31 @@ namespace XConsole
 			this.label4 = new System.Windows.Forms.Label();
 			this.buttonOK = new System.Windows.Forms.Button();
 			this.buttonCancel = new System.Windows.Forms.Button();
+			this.comboBoxType = new ComboBox[] { comboBoxType1, comboBoxType2, comboBoxType3, comboBoxType4, comboBoxType5, comboBoxType6, comboBoxType7, comboBoxType8 };
+			this.comboBoxGain = new ComboBox[] { comboBoxGain1, comboBoxGain2, comboBoxGain3, comboBoxGain4, comboBoxGain5, comboBoxGain6, comboBoxGain7, comboBoxGain8 };
+			this.checkBoxPhantom = new CheckBox[] { checkBoxPhantom1, checkBoxPhantom2, checkBoxPhantom3, checkBoxPhantom4, checkBoxPhantom5, checkBoxPhantom6, checkBoxPhantom7, checkBoxPhantom8 };
 			this.SuspendLayout();
+			// 
+			// the rows In 1..In 8
+			// 
+			for(int i = 0; i < 8; i++)
+			{
+				this.labelIn[i] = new System.Windows.Forms.Label();
+				this.labelIn[i].AutoSize = true;
+				this.labelIn[i].Location = new System.Drawing.Point(14, 37 + i * 26);
+				this.labelIn[i].Text = "In " + (i + 1).ToString();
+				this.comboBoxType[i].DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+				this.comboBoxType[i].Location = new System.Drawing.Point(70, 34 + i * 26);
+				this.comboBoxType[i].Size = new System.Drawing.Size(80, 20);
+				this.comboBoxType[i].Items.AddRange(new object[] { "Line", "Mic" });
+				this.checkBoxPhantom[i].Location = new System.Drawing.Point(170, 34 + i * 26);
+				this.checkBoxPhantom[i].Size = new System.Drawing.Size(60, 20);
+				this.checkBoxPhantom[i].Text = "+48V";
+				this.comboBoxGain[i].DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+				this.comboBoxGain[i].Location = new System.Drawing.Point(240, 34 + i * 26);
+				this.comboBoxGain[i].Size = new System.Drawing.Size(80, 20);
+				this.Controls.AddRange(new System.Windows.Forms.Control[] { this.labelIn[i], this.comboBoxType[i], this.checkBoxPhantom[i], this.comboBoxGain[i] });
+			}
 			// 
 			// label1
 			// 

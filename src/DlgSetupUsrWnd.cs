@@ -20,26 +20,6 @@ namespace XConsole
 		{
 			InitializeComponent();
 
-			Control[] control = { textBoxName, textBoxID, textBoxWnd, comboBoxDev, comboBoxOut, comboBoxCh, comboBoxAux };
-			string[] strLabel = { "Name", "ID", "Window", "Device", "In/Out", "Channel", "Aux" };
-			for(int i = 0; i < control.Length; i++)
-			{
-				Label label = new Label();
-				label.AutoSize = true;
-				label.Location = new System.Drawing.Point(12, 17 + i * 26);
-				label.Text = strLabel[i];
-				control[i].Location = new System.Drawing.Point(90, 14 + i * 26);
-				control[i].Size = new System.Drawing.Size(170, 20);
-				control[i].TabIndex = i;
-				if(control[i] is ComboBox)
-				{
-					((ComboBox)control[i]).DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-					((ComboBox)control[i]).MaxDropDownItems = 16;
-				}
-				Controls.Add(label);
-				Controls.Add(control[i]);
-			}
-
 			// The window's own texts; the caller fills the target lists and the colours
 			Wnd wnd = _doc.wnd[_parent.nWndID];
 			textBoxName.Text = wnd.GetParamStr("Str_Name");
@@ -68,6 +48,28 @@ namespace XConsole
 			this.buttonOK = new System.Windows.Forms.Button();
 			this.buttonCancel = new System.Windows.Forms.Button();
 			this.SuspendLayout();
+			// 
+			// the fields
+			// 
+			System.Windows.Forms.Control[] control = { textBoxName, textBoxID, textBoxWnd, comboBoxDev, comboBoxOut, comboBoxCh, comboBoxAux };
+			string[] strLabel = { "Name", "ID", "Window", "Device", "In/Out", "Channel", "Aux" };
+			for(int i = 0; i < control.Length; i++)
+			{
+				System.Windows.Forms.Label label = new System.Windows.Forms.Label();
+				label.AutoSize = true;
+				label.Location = new System.Drawing.Point(12, 17 + i * 26);
+				label.Text = strLabel[i];
+				control[i].Location = new System.Drawing.Point(90, 14 + i * 26);
+				control[i].Size = new System.Drawing.Size(170, 20);
+				control[i].TabIndex = i;
+				if(control[i] is ComboBox)
+				{
+					((ComboBox)control[i]).DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+					((ComboBox)control[i]).MaxDropDownItems = 16;
+				}
+				this.Controls.Add(label);
+				this.Controls.Add(control[i]);
+			}
 			// 
 			// label1
 			// 
