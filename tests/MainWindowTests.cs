@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using DeviceStub;
 using System.Windows.Forms;
 using Xunit;
 
@@ -45,6 +46,50 @@ namespace XConsole.Tests
 			}
 		}
 
+		// The same with a stand-in device, id 1 (the second slot), found and read before fnTest
+		static void RunWithDevice(Action<WndFrame, Device> fnTest)
+		{
+			Device dev = new Device(new string[] { "--id", "1", "--product", "XP", "--name", "Stage Left" });
+			dev.Start();
+			try
+			{
+				Run(frame =>
+				{
+					Until(() => frame.doc.bUpsyncPass[1], 10);
+					fnTest(frame, dev);
+				});
+			}
+			finally
+			{
+				dev.Stop();
+			}
+		}
+
+		static void Until(Func<bool> fn, int nSeconds)
+		{
+			DateTime end = DateTime.Now.AddSeconds(nSeconds);
+			while(!fn() && DateTime.Now < end)
+			{
+				Ui.Pump(20);
+			}
+			Assert.True(fn());
+		}
+
+		// OnShown again, as at the start: welcome, search, device list; returns the search's last words
+		static string Search(WndFrame frame)
+		{
+			string strText = "";
+			Ui.fnAnswer = dlg =>
+			{
+				if(dlg.Text != "Device Search") return DialogResult.OK;
+				strText = Find<Label>(dlg, "labelText").Text;
+				return strText.StartsWith("Searching") ? DialogResult.None : DialogResult.OK;
+			};
+			typeof(WndFrame).GetMethod("OnShown", BindingFlags.Instance | BindingFlags.NonPublic, null,
+				new Type[] { typeof(object), typeof(EventArgs) }, null).Invoke(frame, new object[] { null, EventArgs.Empty });
+			return strText;
+		}
+
 		[Fact]
 		public void DeviceListOpensADeviceWindow()
 		{
@@ -68,18 +113,23 @@ namespace XConsole.Tests
 		{
 			Run(frame =>
 			{
-				string strText = "";
 				DateTime start = DateTime.Now;
-				Ui.fnAnswer = dlg =>
-				{
-					if(dlg.Text != "Device Search") return DialogResult.OK;
-					strText = Find<Label>(dlg, "labelText").Text;
-					return strText.StartsWith("Searching") ? DialogResult.None : DialogResult.OK;
-				};
-				typeof(WndFrame).GetMethod("OnShown", BindingFlags.Instance | BindingFlags.NonPublic, null,
-					new Type[] { typeof(object), typeof(EventArgs) }, null).Invoke(frame, new object[] { null, EventArgs.Empty });
-				Assert.Equal("No device found", strText);
+				Assert.Equal("No device found", Search(frame));
 				Assert.True((DateTime.Now - start).TotalSeconds > 2.5);
+			});
+		}
+
+		[Fact]
+		public void DeviceSearchAndListShowTheStandIn()
+		{
+			RunWithDevice((frame, dev) =>
+			{
+				Assert.Equal("Devices found:\n\nDevice 2: Stage Left\n", Search(frame));
+				ListView list = Find<ListView>(frame.wndDevList, "listViewDev");
+				Assert.Equal("Stage Left", list.Items[1].SubItems[1].Text);
+				Assert.Equal("XP", list.Items[1].SubItems[2].Text);
+				Assert.Equal("Online", list.Items[1].SubItems[3].Text);
+				Assert.Equal("Offline", list.Items[0].SubItems[3].Text);
 			});
 		}
 
@@ -121,33 +171,43 @@ namespace XConsole.Tests
 		}
 
 		[Fact]
-		public void NewPasswordNeedsBothBoxesToMatch()
+		public void NewPasswordReachesTheDeviceAndLogsOn()
 		{
-			Run(frame =>
+			RunWithDevice((frame, dev) =>
 			{
-				bool bMismatchOK = true, bMatchOK = false;
+				bool bMismatchOK = true;
 				Answer<DlgSetupSecurity>(dlg =>
 				{
-					dlg.textBoxMasterPassword.Text = "1234";
-					Find<TextBox>(dlg, "textBoxConfirm").Text = "1243";
+					dlg.textBoxMasterPassword.Text = "4321";
+					Find<TextBox>(dlg, "textBoxConfirm").Text = "4312";
 					bMismatchOK = ((Button)dlg.AcceptButton).Enabled;
-					Find<TextBox>(dlg, "textBoxConfirm").Text = "1234";
-					bMatchOK = ((Button)dlg.AcceptButton).Enabled;
+					Find<TextBox>(dlg, "textBoxConfirm").Text = "4321";
 				});
 				Ui.Call(frame, "OnMenuSecurity", null, EventArgs.Empty);
 				Assert.False(bMismatchOK);
-				Assert.True(bMatchOK);
+				Until(() => dev.strPassword == "4321" && frame.doc.strDevMasterPassword == "4321", 5);
+
+				Answer<DlgSetupLogon>(dlg => dlg.textBoxPassword.Text = "");
+				Assert.False(frame.MenuLogOn());
+				Assert.Equal(0, frame.doc.nSecurityLevel);
+				Answer<DlgSetupLogon>(dlg => dlg.textBoxPassword.Text = "4321");
+				Assert.True(frame.MenuLogOn());
+				Assert.Equal(2, frame.doc.nSecurityLevel);
 			});
 		}
 
 		[Fact]
 		public void CompanyOtherThanDalvitraRestrictsTheDeviceWindow()
 		{
-			Run(frame =>
+			RunWithDevice((frame, dev) =>
 			{
-				Answer<DlgSetupOEM>(dlg => Find<TextBox>(dlg, "textBoxCompany").Text = "ACME");
+				Answer<DlgSetupOEM>(dlg =>
+				{
+					Assert.Equal("DALVITRA", Find<TextBox>(dlg, "textBoxCompany").Text);
+					Find<TextBox>(dlg, "textBoxCompany").Text = "ACME";
+				});
 				Ui.Call(frame, "OnMenuOEMLock", null, EventArgs.Empty);
-				Assert.Equal("ACME", frame.doc.strCompany);
+				Until(() => dev.strCompany == "ACME", 5);
 
 				string strMsg = "";
 				Ui.fnAnswer = dlg =>
@@ -155,8 +215,9 @@ namespace XConsole.Tests
 					if(dlg is DlgMsgBox) strMsg += Find<Label>(dlg, "labelText").Text + ";";
 					return DialogResult.OK;
 				};
-				frame.WndDevOpen(0, false);
-				Assert.Contains("Access restricted by Manufacturer", strMsg);
+				frame.WndDevOpen(1, false);
+				Assert.Equal("ACME", frame.doc.strCompany);
+				Assert.Equal("Access restricted by Manufacturer;", strMsg);
 				Assert.False(frame.wndUsr[frame.doc.WndIdx("Str_ID", "%WndDev")].Visible);
 			});
 		}
