@@ -4,18 +4,30 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
+using DeviceStub;
 using Xunit;
 
 namespace XConsole.Tests
 {
-	// The device window's processes (WndUsr.ModCtlSignal), pressed from their Buttons as a click does
+	// The device window's processes (WndUsr.ModCtlSignal), pressed from their Buttons as a click does,
+	// with the stand-in device (stubs/DeviceStub) as device 1
 	public class ProcessTests
 	{
-		static WndUsr OpenDev(WndFrame frame)
+		static WndUsr OpenDev(WndFrame frame, int nDev)
 		{
-			frame.WndDevOpen(0, true);
+			frame.WndDevOpen(nDev, true);
 			Ui.Pump(100);
 			return frame.wndUsr[frame.doc.WndIdx("Str_ID", "%WndDev")];
+		}
+
+		static void Until(Func<bool> fn, int nSeconds)
+		{
+			DateTime end = DateTime.Now.AddSeconds(nSeconds);
+			while(!fn() && DateTime.Now < end)
+			{
+				Ui.Pump(20);
+			}
+			Assert.True(fn());
 		}
 
 		// The window's control of a type with a process; added with the program's CAD function where the layout has none
@@ -87,48 +99,64 @@ namespace XConsole.Tests
 			return DialogResult.None;
 		}
 
-		static void Run(Action<WndFrame, Doc, WndUsr> test)
+		// Starts the program with the stand-in, id 1, found and read, and opens its window
+		static void Run(Action<Device, Doc, WndUsr> test)
 		{
+			Device dev = new Device(new string[] { "--id", "1" });
+			dev.Start();
 			WndFrame frame = Ui.Start();
 			try
 			{
-				test(frame, frame.doc, OpenDev(frame));
+				Until(() => frame.doc.bUpsyncPass[1], 10);
+				test(dev, frame.doc, OpenDev(frame, 1));
 			}
 			finally
 			{
+				Ui.fnAnswer = dlg => DialogResult.OK;
 				frame.Close();
 				frame.Dispose();
+				dev.Stop();
 			}
+		}
+
+		static string Temp(string strName)
+		{
+			string strFolder = Path.Combine(Path.GetTempPath(), "XConsoleProcessTests");
+			Directory.CreateDirectory(strFolder);
+			return Path.Combine(strFolder, strName);
 		}
 
 		[Fact]
 		public void ResetsPutTheBandsAndTheDataBack()
 		{
-			Run((frame, doc, wnd) =>
+			Run((dev, doc, wnd) =>
 			{
-				doc.DatSet("Int_EQL0", 0, 0, 0, 3, 150);
-				doc.DatSet("Int_EQF0", 0, 0, 0, 3, 100);
-				doc.DatSet("Int_EQL1", 0, 0, 0, 5, 140);
-				doc.DatSet("Int_EQb1", 0, 0, 0, 0, 1);
-				doc.DatSet("Int_LVL0", 0, 1, 2, 0, 50);
+				doc.DatSet("Int_EQL0", 1, 0, 0, 3, 150);
+				doc.DatSet("Int_EQF0", 1, 0, 0, 3, 100);
+				doc.DatSet("Int_EQL1", 1, 0, 0, 5, 140);
+				doc.DatSet("Int_EQb1", 1, 0, 0, 0, 1);
+				doc.DatSet("Int_LVL0", 1, 1, 2, 0, 50);
+				Until(() => dev.Get("EQL0", 0, 0, 3, 0) == 150 && dev.Get("LVL0", 1, 2, 0, 0) == 50, 3);
 				Press(wnd, doc, "%P_PEQRESET", dlg => DialogResult.OK);
-				Assert.Equal(120, doc.DatGet("Int_EQL0", 0, 0, 0, 3));
-				Assert.Equal(980, doc.DatGet("Int_EQF0", 0, 0, 0, 3));
-				Assert.Equal(140, doc.DatGet("Int_EQL1", 0, 0, 0, 5));
+				Assert.Equal(120, doc.DatGet("Int_EQL0", 1, 0, 0, 3));
+				Assert.Equal(980, doc.DatGet("Int_EQF0", 1, 0, 0, 3));
+				Assert.Equal(140, doc.DatGet("Int_EQL1", 1, 0, 0, 5));
+				Until(() => dev.Get("EQL0", 0, 0, 3, 0) == 120, 3);
 				Press(wnd, doc, "%P_GEQRESET", dlg => DialogResult.OK);
-				Assert.Equal(120, doc.DatGet("Int_EQL1", 0, 0, 0, 5));
-				Assert.Equal(0, doc.DatGet("Int_EQb1", 0, 0, 0, 0));
+				Assert.Equal(120, doc.DatGet("Int_EQL1", 1, 0, 0, 5));
+				Assert.Equal(0, doc.DatGet("Int_EQb1", 1, 0, 0, 0));
 				Press(wnd, doc, "%P_RESET", dlg => DialogResult.Cancel);
-				Assert.Equal(50, doc.DatGet("Int_LVL0", 0, 1, 2, 0));
+				Assert.Equal(50, doc.DatGet("Int_LVL0", 1, 1, 2, 0));
 				Press(wnd, doc, "%P_RESET", dlg => DialogResult.OK);
-				Assert.Equal(120, doc.DatGet("Int_LVL0", 0, 1, 2, 0));
+				Assert.Equal(120, doc.DatGet("Int_LVL0", 1, 1, 2, 0));
+				Until(() => dev.Get("LVL0", 1, 2, 0, 0) == 120, 3);
 			});
 		}
 
 		[Fact]
 		public void ChangeChannelShowsTheChosenChannel()
 		{
-			Run((frame, doc, wnd) =>
+			Run((dev, doc, wnd) =>
 			{
 				string strItem = "";
 				Press(wnd, doc, "%P_CHANGECH", Answer<DlgSetupCh>(dlg =>
@@ -145,7 +173,7 @@ namespace XConsole.Tests
 		[Fact]
 		public void GraphOptionsChangeWhatTheGraphPlots()
 		{
-			Run((frame, doc, wnd) =>
+			Run((dev, doc, wnd) =>
 			{
 				Ctl(wnd, doc, "Graph", "");
 				Press(wnd, doc, "%P_GRAPHOPTION", Answer<DlgSetupSysWnd>(dlg =>
@@ -162,10 +190,11 @@ namespace XConsole.Tests
 		[Fact]
 		public void PresetsSaveAFileAndOpenItAgain()
 		{
-			string strFile = Path.Combine(Path.GetTempPath(), "xconsole-whole-" + Guid.NewGuid().ToString("N") + ".xdat");
-			Run((frame, doc, wnd) =>
+			string strFile = Temp("whole.xdat");
+			File.Delete(strFile);
+			Run((dev, doc, wnd) =>
 			{
-				doc.DatSet("Int_LVL0", 0, 1, 1, 0, 70);
+				doc.DatSet("Int_LVL0", 1, 1, 1, 0, 70);
 				Press(wnd, doc, "%P_PRESETS", dlg =>
 				{
 					if(dlg is DlgSetupProg)
@@ -175,19 +204,21 @@ namespace XConsole.Tests
 					}
 					return dlg is DlgSetupPartialSave ? DialogResult.OK : FileAnswer(dlg, strFile);
 				});
-				doc.DatSet("Int_LVL0", 0, 1, 1, 0, 10);
+				doc.DatSet("Int_LVL0", 1, 1, 1, 0, 10);
+				Until(() => dev.Get("LVL0", 1, 1, 0, 0) == 10, 3);
 				Press(wnd, doc, "%P_PRESETS", dlg => dlg is DlgSetupProg ? DialogResult.OK : FileAnswer(dlg, strFile));
-				Assert.Equal(70, doc.DatGet("Int_LVL0", 0, 1, 1, 0));
-				Assert.Equal(Path.GetFileName(strFile), doc.strFileName[0]);
+				Assert.Equal(70, doc.DatGet("Int_LVL0", 1, 1, 1, 0));
+				Assert.Equal("whole.xdat", doc.strFileName[1]);
+				Until(() => dev.Get("LVL0", 1, 1, 0, 0) == 70, 3);
 			});
-			File.Delete(strFile);
 		}
 
 		[Fact]
 		public void PartialSaveKeepsOnlyTheChosenModulesAndChannels()
 		{
-			string strFile = Path.Combine(Path.GetTempPath(), "xconsole-part-" + Guid.NewGuid().ToString("N") + ".xdat");
-			Run((frame, doc, wnd) =>
+			string strFile = Temp("part.xdat");
+			File.Delete(strFile);
+			Run((dev, doc, wnd) =>
 			{
 				Press(wnd, doc, "%P_PRESETS", dlg =>
 				{
@@ -210,7 +241,6 @@ namespace XConsole.Tests
 			});
 			XmlDocument xml = new XmlDocument();
 			xml.Load(strFile);
-			File.Delete(strFile);
 			XmlNodeList ch = xml.SelectNodes("/Root/Audio/*");
 			Assert.Equal(2, ch.Count);
 			Assert.Equal("In1", ch[0].Name);
@@ -226,12 +256,63 @@ namespace XConsole.Tests
 		}
 
 		[Fact]
+		public void PresetsStoreWithANameAndRecall()
+		{
+			Run((dev, doc, wnd) =>
+			{
+				doc.DatSet("Int_LVL0", 1, 1, 0, 0, 80);
+				Press(wnd, doc, "%P_PRESETS", Answer<DlgSetupProg>(dlg =>
+				{
+					Find<RadioButton>(dlg, "radioButtonStore").Checked = true;
+					dlg.comboBoxNum.SelectedIndex = 4;
+					dlg.textBoxName.Text = "Live";
+				}));
+				Until(() => ("" + dev.strProgName[4]).Trim() == "Live" && doc.strDevProgName[1, 4] == "Live", 3);
+				doc.DatSet("Int_LVL0", 1, 1, 0, 0, 30);
+				string strItem = "";
+				Press(wnd, doc, "%P_PRESETS", Answer<DlgSetupProg>(dlg =>
+				{
+					Find<RadioButton>(dlg, "radioButtonRecall").Checked = true;
+					dlg.comboBoxNum.SelectedIndex = 4;
+					strItem = dlg.comboBoxNum.Text;
+				}));
+				Assert.Equal("5  Live", strItem);
+				Until(() => doc.DatGet("Int_LVL0", 1, 1, 0, 0) == 80, 3);
+				Assert.Equal(80, dev.Get("LVL0", 1, 0, 0, 0));
+			});
+		}
+
+		[Fact]
+		public void PresetsDownloadAndUploadPackedFiles()
+		{
+			string strIn = Temp("in.xpdt"), strOut = Temp("out.xpdt");
+			File.WriteAllText(strIn, "<Root><Format>XData</Format><Version>9.07</Version>" +
+				"<Preset01_Alpha><In1><Int_LVL0>70</Int_LVL0></In1></Preset01_Alpha></Root>");
+			File.Delete(strOut);
+			Run((dev, doc, wnd) =>
+			{
+				Press(wnd, doc, "%P_PRESETS", dlg => dlg is DlgSetupProg ? Option(dlg, "Download") : dlg is DlgMsgBox ? DialogResult.OK : FileAnswer(dlg, strIn));
+				Until(() => dev.strProgName[0] == "Alpha", 3);
+				Press(wnd, doc, "%P_PRESETS", dlg => dlg is DlgSetupProg ? Option(dlg, "Upload") : dlg is DlgMsgBox ? DialogResult.OK : FileAnswer(dlg, strOut));
+				Assert.True(File.Exists(strOut));
+				Assert.Equal(1, doc.XmlPackedDataOpen(1, strOut, 1));
+				Assert.Equal("Alpha", doc.strDownloadPresetFileName);
+			});
+		}
+
+		static DialogResult Option(Form dlg, string strOption)
+		{
+			Find<RadioButton>(dlg, "radioButton" + strOption).Checked = true;
+			return DialogResult.OK;
+		}
+
+		[Fact]
 		public void PresetsWithoutTheDeviceOfferOnlyTheFiles()
 		{
-			Run((frame, doc, wnd) =>
+			Run((dev, doc, wnd) =>
 			{
 				string strEnabled = "";
-				Press(wnd, doc, "%P_PRESETS", dlg =>
+				Press(OpenDev(wnd.parent, 0), doc, "%P_PRESETS", dlg =>
 				{
 					foreach(string str in new[] { "Open", "Download", "Save", "Upload", "Recall", "Store" })
 					{
@@ -246,7 +327,7 @@ namespace XConsole.Tests
 		[Fact]
 		public void FirSetupWritesTheChosenOutputsFir()
 		{
-			Run((frame, doc, wnd) =>
+			Run((dev, doc, wnd) =>
 			{
 				Press(wnd, doc, "%P_FIRSETUP", Answer<DlgSetupFIR>(dlg =>
 				{
@@ -255,64 +336,68 @@ namespace XConsole.Tests
 					Find<NumericUpDown>(dlg, "numericUpDownHP").Value = 100;
 					Find<ComboBox>(dlg, "comboBoxSteep").SelectedIndex = 2;
 				}));
-				Assert.Equal(1, doc.DatGet("Int_XFE0", 0, 1, 1, 0));
-				Assert.Equal(0, doc.DatGet("Int_XFE0", 0, 1, 1, 1));
-				Assert.Equal(80, doc.DatGet("Int_XFF0", 0, 1, 1, 0));
-				Assert.Equal(19980, doc.DatGet("Int_XFF0", 0, 1, 1, 1));
+				Assert.Equal(1, doc.DatGet("Int_XFE0", 1, 1, 1, 0));
+				Assert.Equal(0, doc.DatGet("Int_XFE0", 1, 1, 1, 1));
+				Assert.Equal(80, doc.DatGet("Int_XFF0", 1, 1, 1, 0));
+				Assert.Equal(19980, doc.DatGet("Int_XFF0", 1, 1, 1, 1));
 				// One steepness for each pair of outputs
-				Assert.Equal(2, doc.DatGet("Int_XTP0", 0, 1, 0, 0));
-				Assert.Equal(2, doc.DatGet("Int_XTP0", 0, 1, 1, 0));
-				Assert.Equal(0, doc.DatGet("Int_XTP0", 0, 1, 2, 0));
+				Assert.Equal(2, doc.DatGet("Int_XTP0", 1, 1, 0, 0));
+				Assert.Equal(2, doc.DatGet("Int_XTP0", 1, 1, 1, 0));
+				Assert.Equal(0, doc.DatGet("Int_XTP0", 1, 1, 2, 0));
+				Until(() => dev.Get("XFE0", 1, 1, 0, 0) == 1 && dev.Get("XFF0", 1, 1, 0, 0) == 80 && dev.Get("%TP0", 0, 0, 0, 0) == 2, 3);
 			});
 		}
 
 		[Fact]
 		public void MicSetupWritesTypePhantomAndGain()
 		{
-			Run((frame, doc, wnd) =>
+			Run((dev, doc, wnd) =>
 			{
-				doc.bDevMicEnable[0, 2] = true;
-				doc.DatSet("Int_MIC0", 0, 0, 2, 0, 4);
+				doc.bDevMicEnable[1, 2] = true;
+				doc.DatSet("Int_MIC0", 1, 0, 2, 0, 4);
 				Press(wnd, doc, "%P_MICSETUP", Answer<DlgSetupMic>(dlg =>
 				{
 					dlg.comboBoxType2.SelectedIndex = 1;
 					dlg.checkBoxPhantom2.Checked = true;
 					dlg.comboBoxGain2.SelectedIndex = 3;
 				}));
-				Assert.False(doc.bDevMicEnable[0, 0]);
-				Assert.True(doc.bDevMicEnable[0, 1]);
-				Assert.True(doc.bDevMicPhantom[0, 1]);
-				Assert.Equal(3, doc.DatGet("Int_MIC0", 0, 0, 1, 0));
+				Assert.False(doc.bDevMicEnable[1, 0]);
+				Assert.True(doc.bDevMicEnable[1, 1]);
+				Assert.True(doc.bDevMicPhantom[1, 1]);
+				Assert.Equal(3, doc.DatGet("Int_MIC0", 1, 0, 1, 0));
 				// what the dialog showed stays
-				Assert.True(doc.bDevMicEnable[0, 2]);
-				Assert.Equal(4, doc.DatGet("Int_MIC0", 0, 0, 2, 0));
+				Assert.True(doc.bDevMicEnable[1, 2]);
+				Assert.Equal(4, doc.DatGet("Int_MIC0", 1, 0, 2, 0));
+				Until(() => dev.Get("%MP0", 0, 0, 1, 0) == 1 && dev.Get("%MP0", 0, 0, 2, 0) == 1 && dev.Get("%PH0", 0, 0, 1, 0) == 1
+					&& dev.Get("MIC0", 0, 1, 0, 0) == 3, 3);
 			});
 		}
 
 		[Fact]
 		public void DeviceSetupWritesNameAndAddresses()
 		{
-			Run((frame, doc, wnd) =>
+			Run((dev, doc, wnd) =>
 			{
-				doc.nDevSubnet[2] = 255;
 				Press(wnd, doc, "%P_DEVICE", Answer<DlgSetupDevice>(dlg =>
 				{
-					dlg.textBoxName.Text = "Stage Left";
+					dlg.textBoxName.Text = "Stage Right";
 					dlg.textBoxIP1.Text = "10";
 					dlg.textBoxIP4.Text = "5";
 					dlg.textBoxNetworkID.Text = "7";
 				}));
-				Assert.Equal("Stage Left", doc.strDevName[0]);
+				Assert.Equal("Stage Right", doc.strDevName[1]);
 				Assert.Equal(new[] { 10, 0, 0, 5 }, doc.nDevIP);
-				Assert.Equal(255, doc.nDevSubnet[2]);
+				Assert.Equal(255, doc.nDevSubnet[0]);
 				Assert.Equal(7, doc.nDevNetworkID);
+				Until(() => dev.strName.Trim() == "Stage Right" && dev.Get("%EN0", 0, 0, 0, 0) == 10 && dev.Get("%EN0", 0, 0, 8, 0) == 255
+					&& dev.Get("%nN0", 0, 0, 0, 0) == 7, 3);
 			});
 		}
 
 		[Fact]
 		public void CadDialogsEditTheControlAndTheWindow()
 		{
-			Run((frame, doc, wnd) =>
+			Run((dev, doc, wnd) =>
 			{
 				int n = Ctl(wnd, doc, "Button", "%P_RESET");
 				Ctl c = doc.ctl[doc.wnd[wnd.nWndID].nChildCtlID[n]];
@@ -327,12 +412,12 @@ namespace XConsole.Tests
 				Assert.Equal(Color.Red.ToArgb(), c.GetParamColor("Color_On").ToArgb());
 
 				doc.bSetup = true;
+				string strRect = doc.wnd[wnd.nWndID].GetParamRaw("Rect_Window");
 				Ui.fnAnswer = Answer<DlgSetupUsrWnd>(dlg => dlg.textBoxName.Text = "Device");
 				Ui.Call(wnd, "menuItem0_Click", null, EventArgs.Empty);
-				Ui.fnAnswer = dlg => DialogResult.OK;
 				Assert.Equal("Device", doc.wnd[wnd.nWndID].GetParamStr("Str_Name"));
 				Assert.Equal("%WndDev", doc.wnd[wnd.nWndID].GetParamStr("Str_ID"));
-				Assert.Equal("20,40,600,200", doc.wnd[wnd.nWndID].GetParamRaw("Rect_Window"));
+				Assert.Equal(strRect, doc.wnd[wnd.nWndID].GetParamRaw("Rect_Window"));
 			});
 		}
 	}
