@@ -30,26 +30,51 @@ namespace XConsole.Tests
 			Assert.True(fn());
 		}
 
-		// The window's control of a type with a process; added with the program's CAD function where the layout has none
+		// The window's control of a type with a process: the layout's, else one added with the program's CAD function
 		static int Ctl(WndUsr wnd, Doc doc, string strType, string strProc)
 		{
-			int n = doc.WndCtlCount(wnd.nWndID);
-			for(int i = 0; i < n; i++)
+			int n = Find(doc, wnd.nWndID, strType, strProc);
+			if(n < 0)
 			{
-				Ctl c = doc.ctl[doc.wnd[wnd.nWndID].nChildCtlID[i]];
+				wnd.ModCtlNew(strType);
+				n = doc.WndCtlCount(wnd.nWndID) - 1;
+				doc.ctl[doc.wnd[wnd.nWndID].nChildCtlID[n]].SetParamStr("Str_Process", strProc);
+				wnd.ModCtlLoad();
+			}
+			return n;
+		}
+
+		static int Find(Doc doc, int nWnd, string strType, string strProc)
+		{
+			for(int i = 0; i < doc.WndCtlCount(nWnd); i++)
+			{
+				Ctl c = doc.ctl[doc.wnd[nWnd].nChildCtlID[i]];
 				if(c.strType == strType && c.GetParamStr("Str_Process") == strProc)
 				{
 					return i;
 				}
 			}
-			wnd.ModCtlNew(strType);
-			doc.ctl[doc.wnd[wnd.nWndID].nChildCtlID[n]].SetParamStr("Str_Process", strProc);
-			wnd.ModCtlLoad();
-			return n;
+			return -1;
 		}
 
-		static void Press(WndUsr wnd, Doc doc, string strProc, Func<Form, DialogResult> fnAnswer)
+		// The window of the layout whose Button has the process, shown for the device window's device; else the device window
+		static WndUsr Window(WndUsr wnd, Doc doc, string strProc)
 		{
+			for(int i = 0; i < doc.nWndCount; i++)
+			{
+				if(i != wnd.nWndID && Find(doc, i, "Button", strProc) >= 0)
+				{
+					wnd.parent.WndShow(doc.wnd[i].GetParamStr("Str_ID"), wnd.nDev, wnd.nIO, wnd.nCh, wnd.nAux, true);
+					return wnd.parent.wndUsr[i];
+				}
+			}
+			return wnd;
+		}
+
+		// Presses the process's Button as a click does; fnAnswer answers its dialogs
+		static WndUsr Press(WndUsr wnd, Doc doc, string strProc, Func<Form, DialogResult> fnAnswer)
+		{
+			wnd = Window(wnd, doc, strProc);
 			int n = Ctl(wnd, doc, "Button", strProc);
 			Ui.fnAnswer = fnAnswer;
 			try
@@ -60,6 +85,7 @@ namespace XConsole.Tests
 			{
 				Ui.fnAnswer = dlg => DialogResult.OK;
 			}
+			return wnd;
 		}
 
 		// Fills the dialog of type T and presses OK; any other dialog (the confirmations) is answered OK
@@ -159,7 +185,7 @@ namespace XConsole.Tests
 			Run((dev, doc, wnd) =>
 			{
 				string strItem = "";
-				Press(wnd, doc, "%P_CHANGECH", Answer<DlgSetupCh>(dlg =>
+				wnd = Press(wnd, doc, "%P_CHANGECH", Answer<DlgSetupCh>(dlg =>
 				{
 					ComboBox comboBox = Find<ComboBox>(dlg, "comboBoxCh");
 					strItem = comboBox.Items.Count + " " + comboBox.SelectedIndex;
@@ -175,7 +201,7 @@ namespace XConsole.Tests
 		{
 			Run((dev, doc, wnd) =>
 			{
-				Ctl(wnd, doc, "Graph", "");
+				Ctl(Window(wnd, doc, "%P_GRAPHOPTION"), doc, "Graph", "");
 				Press(wnd, doc, "%P_GRAPHOPTION", Answer<DlgSetupSysWnd>(dlg =>
 				{
 					dlg.checkBoxPEQ.Checked = false;
@@ -184,6 +210,23 @@ namespace XConsole.Tests
 				Assert.False(doc.bGraphPlotPEQ);
 				Assert.True(doc.bGraphPlotGEQ);
 				Assert.True(doc.bGraphPlotCh[2]);
+			});
+		}
+
+		// A band Button selects that band (and a crossover Button that side) in its window's Graph
+		[Fact]
+		public void BandButtonsSelectTheGraphsBand()
+		{
+			Run((dev, doc, wnd) =>
+			{
+				wnd = Window(wnd, doc, "%P_TARGETEQAUX");
+				int nGraph = Ctl(wnd, doc, "Graph", "");
+				doc.ctl[doc.wnd[wnd.nWndID].nChildCtlID[Ctl(wnd, doc, "Button", "%P_TARGETEQAUX")]].SetParamInt("Int_TargetAux", 2);
+				doc.ctl[doc.wnd[wnd.nWndID].nChildCtlID[Ctl(wnd, doc, "Button", "%P_TARGETXAUX")]].SetParamInt("Int_TargetAux", 1);
+				Press(wnd, doc, "%P_TARGETEQAUX", dlg => DialogResult.OK);
+				Press(wnd, doc, "%P_TARGETXAUX", dlg => DialogResult.OK);
+				Assert.Equal(2, wnd.modCtl[nGraph].nEQCtlNum);
+				Assert.Equal(1, wnd.modCtl[nGraph].nXCtlNum);
 			});
 		}
 
