@@ -55,7 +55,12 @@ namespace XConsole
 			{
 				comboBoxPresets.SelectedIndex = _doc.nDevOemProgNum[_nDev];
 			}
-			label7.Visible = comboBoxPresets.Visible = _doc.nSecurityLevel == 3;
+			if(_doc.nSecurityLevel != 3)
+			{
+				label7.Visible = comboBoxPresets.Visible = false;
+				buttonOK.Top = buttonCancel.Top = comboBoxPresets.Top;
+				ClientSize = new System.Drawing.Size(ClientSize.Width, buttonOK.Bottom + 10);
+			}
 		}
 
 		protected override void Dispose( bool disposing )
