@@ -1182,6 +1182,7 @@ namespace XConsole
 			int			i,j,m,n,u,w;
 			string		strText;
 			int			cnt;
+			if(Parent == null)	return;	// hidden by ModCtlLoad, yet invalidated
 			
 			StringFormat stringFormatTitle	= new StringFormat();
 			stringFormatTitle.Alignment		= StringAlignment.Center;

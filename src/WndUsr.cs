@@ -867,11 +867,19 @@ namespace XConsole
 							}
 							else if(strProc == "%P_TARGETEQAUX")
 							{
-								modCtl[nID].nEQCtlNum = doc.ctl[nCtlID].GetParamInt("Int_TargetAux");
+								for(i = 0; i < doc.WndCtlCount(nWndID); i++)
+								{
+									modCtl[i].nEQCtlNum = doc.ctl[nCtlID].GetParamInt("Int_TargetAux");
+								}
+								Invalidate(true);
 							}
 							else if(strProc == "%P_TARGETXAUX")
 							{
-								modCtl[nID].nXCtlNum = doc.ctl[nCtlID].GetParamInt("Int_TargetAux");
+								for(i = 0; i < doc.WndCtlCount(nWndID); i++)
+								{
+									modCtl[i].nXCtlNum = doc.ctl[nCtlID].GetParamInt("Int_TargetAux");
+								}
+								Invalidate(true);
 							}
 							else if(strProc == "%P_RESET")
 							{
