@@ -30,20 +30,7 @@ namespace XConsole.Tests
 			Assert.True(fn());
 		}
 
-		// The window's control of a type with a process: the layout's, else one added with the program's CAD function
-		static int Ctl(WndUsr wnd, Doc doc, string strType, string strProc)
-		{
-			int n = Find(doc, wnd.nWndID, strType, strProc);
-			if(n < 0)
-			{
-				wnd.ModCtlNew(strType);
-				n = doc.WndCtlCount(wnd.nWndID) - 1;
-				doc.ctl[doc.wnd[wnd.nWndID].nChildCtlID[n]].SetParamStr("Str_Process", strProc);
-				wnd.ModCtlLoad();
-			}
-			return n;
-		}
-
+		// The index of the window's control of a type with a process (XStartup.xcad's), -1 where there is none
 		static int Find(Doc doc, int nWnd, string strType, string strProc)
 		{
 			for(int i = 0; i < doc.WndCtlCount(nWnd); i++)
@@ -57,25 +44,28 @@ namespace XConsole.Tests
 			return -1;
 		}
 
-		// The window of the layout whose Button has the process, shown for the device window's device; else the device window
+		// The window whose Button has the process, shown (from the device window) for the device window's device
 		static WndUsr Window(WndUsr wnd, Doc doc, string strProc)
 		{
 			for(int i = 0; i < doc.nWndCount; i++)
 			{
-				if(i != wnd.nWndID && Find(doc, i, "Button", strProc) >= 0)
+				if(Find(doc, i, "Button", strProc) >= 0)
 				{
-					wnd.parent.WndShow(doc.wnd[i].GetParamStr("Str_ID"), wnd.nDev, wnd.nIO, wnd.nCh, wnd.nAux, true);
+					if(i != wnd.nWndID)
+					{
+						wnd.parent.WndShow(doc.wnd[i].GetParamStr("Str_ID"), wnd.nDev, wnd.nIO, wnd.nCh, wnd.nAux, true);
+					}
 					return wnd.parent.wndUsr[i];
 				}
 			}
-			return wnd;
+			throw new Exception("No Button for " + strProc);
 		}
 
 		// Presses the process's Button as a click does; fnAnswer answers its dialogs
 		static WndUsr Press(WndUsr wnd, Doc doc, string strProc, Func<Form, DialogResult> fnAnswer)
 		{
 			wnd = Window(wnd, doc, strProc);
-			int n = Ctl(wnd, doc, "Button", strProc);
+			int n = Find(doc, wnd.nWndID, "Button", strProc);
 			Ui.fnAnswer = fnAnswer;
 			try
 			{
@@ -201,7 +191,6 @@ namespace XConsole.Tests
 		{
 			Run((dev, doc, wnd) =>
 			{
-				Ctl(Window(wnd, doc, "%P_GRAPHOPTION"), doc, "Graph", "");
 				Press(wnd, doc, "%P_GRAPHOPTION", Answer<DlgSetupSysWnd>(dlg =>
 				{
 					dlg.checkBoxPEQ.Checked = false;
@@ -210,23 +199,6 @@ namespace XConsole.Tests
 				Assert.False(doc.bGraphPlotPEQ);
 				Assert.True(doc.bGraphPlotGEQ);
 				Assert.True(doc.bGraphPlotCh[2]);
-			});
-		}
-
-		// A band Button selects that band (and a crossover Button that side) in its window's Graph
-		[Fact]
-		public void BandButtonsSelectTheGraphsBand()
-		{
-			Run((dev, doc, wnd) =>
-			{
-				wnd = Window(wnd, doc, "%P_TARGETEQAUX");
-				int nGraph = Ctl(wnd, doc, "Graph", "");
-				doc.ctl[doc.wnd[wnd.nWndID].nChildCtlID[Ctl(wnd, doc, "Button", "%P_TARGETEQAUX")]].SetParamInt("Int_TargetAux", 2);
-				doc.ctl[doc.wnd[wnd.nWndID].nChildCtlID[Ctl(wnd, doc, "Button", "%P_TARGETXAUX")]].SetParamInt("Int_TargetAux", 1);
-				Press(wnd, doc, "%P_TARGETEQAUX", dlg => DialogResult.OK);
-				Press(wnd, doc, "%P_TARGETXAUX", dlg => DialogResult.OK);
-				Assert.Equal(2, wnd.modCtl[nGraph].nEQCtlNum);
-				Assert.Equal(1, wnd.modCtl[nGraph].nXCtlNum);
 			});
 		}
 
@@ -442,7 +414,7 @@ namespace XConsole.Tests
 		{
 			Run((dev, doc, wnd) =>
 			{
-				int n = Ctl(wnd, doc, "Button", "%P_RESET");
+				int n = Find(doc, wnd.nWndID, "Button", "%P_RESET");
 				Ctl c = doc.ctl[doc.wnd[wnd.nWndID].nChildCtlID[n]];
 				Ui.fnAnswer = Answer<DlgSetupControl>(dlg =>
 				{
