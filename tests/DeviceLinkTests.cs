@@ -28,7 +28,7 @@ namespace XConsole.Tests
 			dev.Start();
 			frame = Ui.Start();
 			doc = frame.doc;
-			Until(() => doc.bUpsyncPass[1], 10);
+			Ui.Until(() => doc.bUpsyncPass[1], 10);
 		}
 
 		public void Dispose()
@@ -37,16 +37,6 @@ namespace XConsole.Tests
 			frame.Close();
 			frame.Dispose();
 			dev.Stop();
-		}
-
-		static void Until(Func<bool> fn, int nSeconds)
-		{
-			DateTime end = DateTime.Now.AddSeconds(nSeconds);
-			while(!fn() && DateTime.Now < end)
-			{
-				Ui.Pump(20);
-			}
-			Assert.True(fn());
 		}
 
 		[Fact]
@@ -76,18 +66,18 @@ namespace XConsole.Tests
 		public void DatSetReachesTheDevice()
 		{
 			doc.DatSet("Int_EQF0", 1, 1, 3, 5, 1234);
-			Until(() => dev.Get("EQF0", 1, 3, 5, 0) == 1234, 3);
+			Ui.Until(() => dev.Get("EQF0", 1, 3, 5, 0) == 1234, 3);
 		}
 
 		// The stand-in's -20 dBFS test signal through the channel's gain (0.5 dB a step) and mute
 		[Fact]
 		public void MeterFollowsGainAndMute()
 		{
-			Until(() => doc.DatGet("Int_MTR0", 1, 0, 1, 0) == 132, 3);
+			Ui.Until(() => doc.DatGet("Int_MTR0", 1, 0, 1, 0) == 132, 3);
 			doc.DatSet("Int_LVL0", 1, 0, 1, 0, 120);
-			Until(() => doc.DatGet("Int_MTR0", 1, 0, 1, 0) == 152, 3);
+			Ui.Until(() => doc.DatGet("Int_MTR0", 1, 0, 1, 0) == 152, 3);
 			doc.DatSet("Int_MUT0", 1, 0, 1, 0, 1);
-			Until(() => doc.DatGet("Int_MTR0", 1, 0, 1, 0) == 0, 3);
+			Ui.Until(() => doc.DatGet("Int_MTR0", 1, 0, 1, 0) == 0, 3);
 		}
 
 		[Fact]
@@ -143,7 +133,7 @@ namespace XConsole.Tests
 			string strImg = Path.Combine(strTemp, "fw.img");
 			File.WriteAllBytes(strImg, b);
 			frame.port[1].Upgrade(strImg);
-			Until(() => ("" + doc.strStatus[1]).StartsWith("Firmware Upgrade complete"), 10);
+			Ui.Until(() => ("" + doc.strStatus[1]).StartsWith("Firmware Upgrade complete"), 10);
 			Assert.Equal(b, dev.nImage);
 		}
 
@@ -160,7 +150,7 @@ namespace XConsole.Tests
 			Assert.Equal(100, doc.DatGet("Int_LVL0", 1, 0, 0, 0));
 			b[b.Length - 2]--;
 			dev.Send(b);
-			Until(() => doc.DatGet("Int_LVL0", 1, 0, 0, 0) == 10, 3);
+			Ui.Until(() => doc.DatGet("Int_LVL0", 1, 0, 0, 0) == 10, 3);
 		}
 
 		// The second stand-in is given a free id ("%nD0") and then found under it
@@ -171,7 +161,7 @@ namespace XConsole.Tests
 			dev2.Start();
 			try
 			{
-				Until(() => frame.port[0].isConnected() && doc.bUpsyncPass[0], 25);
+				Ui.Until(() => frame.port[0].isConnected() && doc.bUpsyncPass[0], 25);
 				Assert.Equal(0, dev2.nId);
 				Assert.Equal(new byte[] { 127, 0, 0, 2 }, frame.port[0].nIPAdr);
 				Assert.True(frame.port[1].isMatchDev(new byte[] { 127, 0, 0, 1 }));

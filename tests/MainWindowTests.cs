@@ -55,7 +55,7 @@ namespace XConsole.Tests
 			{
 				Run(frame =>
 				{
-					Until(() => frame.doc.bUpsyncPass[1], 10);
+					Ui.Until(() => frame.doc.bUpsyncPass[1], 10);
 					fnTest(frame, dev);
 				});
 			}
@@ -63,16 +63,6 @@ namespace XConsole.Tests
 			{
 				dev.Stop();
 			}
-		}
-
-		static void Until(Func<bool> fn, int nSeconds)
-		{
-			DateTime end = DateTime.Now.AddSeconds(nSeconds);
-			while(!fn() && DateTime.Now < end)
-			{
-				Ui.Pump(20);
-			}
-			Assert.True(fn());
 		}
 
 		// OnShown again, as at the start: welcome, search, device list; returns the search's last words
@@ -185,7 +175,7 @@ namespace XConsole.Tests
 				});
 				Ui.Call(frame, "OnMenuSecurity", null, EventArgs.Empty);
 				Assert.False(bMismatchOK);
-				Until(() => dev.strPassword == "4321" && frame.doc.strDevMasterPassword == "4321", 5);
+				Ui.Until(() => dev.strPassword == "4321" && frame.doc.strDevMasterPassword == "4321", 5);
 
 				Answer<DlgSetupLogon>(dlg => dlg.textBoxPassword.Text = "");
 				Assert.False(frame.MenuLogOn());
@@ -207,7 +197,7 @@ namespace XConsole.Tests
 					Find<TextBox>(dlg, "textBoxCompany").Text = "ACME";
 				});
 				Ui.Call(frame, "OnMenuOEMLock", null, EventArgs.Empty);
-				Until(() => dev.strCompany == "ACME", 5);
+				Ui.Until(() => dev.strCompany == "ACME", 5);
 
 				string strMsg = "";
 				Ui.fnAnswer = dlg =>

@@ -20,16 +20,6 @@ namespace XConsole.Tests
 			return frame.wndUsr[frame.doc.WndIdx("Str_ID", "%WndDev")];
 		}
 
-		static void Until(Func<bool> fn, int nSeconds)
-		{
-			DateTime end = DateTime.Now.AddSeconds(nSeconds);
-			while(!fn() && DateTime.Now < end)
-			{
-				Ui.Pump(20);
-			}
-			Assert.True(fn());
-		}
-
 		// The index of the window's control of a type with a process (XStartup.xcad's), -1 where there is none
 		static int Find(Doc doc, int nWnd, string strType, string strProc)
 		{
@@ -123,7 +113,7 @@ namespace XConsole.Tests
 			WndFrame frame = Ui.Start();
 			try
 			{
-				Until(() => frame.doc.bUpsyncPass[1], 10);
+				Ui.Until(() => frame.doc.bUpsyncPass[1], 10);
 				test(dev, frame.doc, OpenDev(frame, 1));
 			}
 			finally
@@ -152,12 +142,12 @@ namespace XConsole.Tests
 				doc.DatSet("Int_EQL1", 1, 0, 0, 5, 140);
 				doc.DatSet("Int_EQb1", 1, 0, 0, 0, 1);
 				doc.DatSet("Int_LVL0", 1, 1, 2, 0, 50);
-				Until(() => dev.Get("EQL0", 0, 0, 3, 0) == 150 && dev.Get("LVL0", 1, 2, 0, 0) == 50, 3);
+				Ui.Until(() => dev.Get("EQL0", 0, 0, 3, 0) == 150 && dev.Get("LVL0", 1, 2, 0, 0) == 50, 3);
 				Press(wnd, doc, "%P_PEQRESET", dlg => DialogResult.OK);
 				Assert.Equal(120, doc.DatGet("Int_EQL0", 1, 0, 0, 3));
 				Assert.Equal(980, doc.DatGet("Int_EQF0", 1, 0, 0, 3));
 				Assert.Equal(140, doc.DatGet("Int_EQL1", 1, 0, 0, 5));
-				Until(() => dev.Get("EQL0", 0, 0, 3, 0) == 120, 3);
+				Ui.Until(() => dev.Get("EQL0", 0, 0, 3, 0) == 120, 3);
 				Press(wnd, doc, "%P_GEQRESET", dlg => DialogResult.OK);
 				Assert.Equal(120, doc.DatGet("Int_EQL1", 1, 0, 0, 5));
 				Assert.Equal(0, doc.DatGet("Int_EQb1", 1, 0, 0, 0));
@@ -165,7 +155,7 @@ namespace XConsole.Tests
 				Assert.Equal(50, doc.DatGet("Int_LVL0", 1, 1, 2, 0));
 				Press(wnd, doc, "%P_RESET", dlg => DialogResult.OK);
 				Assert.Equal(120, doc.DatGet("Int_LVL0", 1, 1, 2, 0));
-				Until(() => dev.Get("LVL0", 1, 2, 0, 0) == 120, 3);
+				Ui.Until(() => dev.Get("LVL0", 1, 2, 0, 0) == 120, 3);
 			});
 		}
 
@@ -220,11 +210,11 @@ namespace XConsole.Tests
 					return dlg is DlgSetupPartialSave ? DialogResult.OK : FileAnswer(dlg, strFile);
 				});
 				doc.DatSet("Int_LVL0", 1, 1, 1, 0, 10);
-				Until(() => dev.Get("LVL0", 1, 1, 0, 0) == 10, 3);
+				Ui.Until(() => dev.Get("LVL0", 1, 1, 0, 0) == 10, 3);
 				Press(wnd, doc, "%P_PRESETS", dlg => dlg is DlgSetupProg ? DialogResult.OK : FileAnswer(dlg, strFile));
 				Assert.Equal(70, doc.DatGet("Int_LVL0", 1, 1, 1, 0));
 				Assert.Equal("whole.xdat", doc.strFileName[1]);
-				Until(() => dev.Get("LVL0", 1, 1, 0, 0) == 70, 3);
+				Ui.Until(() => dev.Get("LVL0", 1, 1, 0, 0) == 70, 3);
 			});
 		}
 
@@ -282,7 +272,7 @@ namespace XConsole.Tests
 					dlg.comboBoxNum.SelectedIndex = 4;
 					dlg.textBoxName.Text = "Live";
 				}));
-				Until(() => ("" + dev.strProgName[4]).Trim() == "Live" && doc.strDevProgName[1, 4] == "Live", 3);
+				Ui.Until(() => ("" + dev.strProgName[4]).Trim() == "Live" && doc.strDevProgName[1, 4] == "Live", 3);
 				doc.DatSet("Int_LVL0", 1, 1, 0, 0, 30);
 				string strItem = "";
 				Press(wnd, doc, "%P_PRESETS", Answer<DlgSetupProg>(dlg =>
@@ -292,7 +282,7 @@ namespace XConsole.Tests
 					strItem = dlg.comboBoxNum.Text;
 				}));
 				Assert.Equal("5  Live", strItem);
-				Until(() => doc.DatGet("Int_LVL0", 1, 1, 0, 0) == 80, 3);
+				Ui.Until(() => doc.DatGet("Int_LVL0", 1, 1, 0, 0) == 80, 3);
 				Assert.Equal(80, dev.Get("LVL0", 1, 0, 0, 0));
 			});
 		}
@@ -307,7 +297,7 @@ namespace XConsole.Tests
 			Run((dev, doc, wnd) =>
 			{
 				Press(wnd, doc, "%P_PRESETS", dlg => dlg is DlgSetupProg ? Option(dlg, "Download") : dlg is DlgMsgBox ? DialogResult.OK : FileAnswer(dlg, strIn));
-				Until(() => dev.strProgName[0] == "Alpha", 3);
+				Ui.Until(() => dev.strProgName[0] == "Alpha", 3);
 				Press(wnd, doc, "%P_PRESETS", dlg => dlg is DlgSetupProg ? Option(dlg, "Upload") : dlg is DlgMsgBox ? DialogResult.OK : FileAnswer(dlg, strOut));
 				Assert.True(File.Exists(strOut));
 				Assert.Equal(1, doc.XmlPackedDataOpen(1, strOut, 1));
@@ -359,7 +349,7 @@ namespace XConsole.Tests
 				Assert.Equal(2, doc.DatGet("Int_XTP0", 1, 1, 0, 0));
 				Assert.Equal(2, doc.DatGet("Int_XTP0", 1, 1, 1, 0));
 				Assert.Equal(0, doc.DatGet("Int_XTP0", 1, 1, 2, 0));
-				Until(() => dev.Get("XFE0", 1, 1, 0, 0) == 1 && dev.Get("XFF0", 1, 1, 0, 0) == 80 && dev.Get("%TP0", 0, 0, 0, 0) == 2, 3);
+				Ui.Until(() => dev.Get("XFE0", 1, 1, 0, 0) == 1 && dev.Get("XFF0", 1, 1, 0, 0) == 80 && dev.Get("%TP0", 0, 0, 0, 0) == 2, 3);
 			});
 		}
 
@@ -383,7 +373,7 @@ namespace XConsole.Tests
 				// what the dialog showed stays
 				Assert.True(doc.bDevMicEnable[1, 2]);
 				Assert.Equal(4, doc.DatGet("Int_MIC0", 1, 0, 2, 0));
-				Until(() => dev.Get("%MP0", 0, 0, 1, 0) == 1 && dev.Get("%MP0", 0, 0, 2, 0) == 1 && dev.Get("%PH0", 0, 0, 1, 0) == 1
+				Ui.Until(() => dev.Get("%MP0", 0, 0, 1, 0) == 1 && dev.Get("%MP0", 0, 0, 2, 0) == 1 && dev.Get("%PH0", 0, 0, 1, 0) == 1
 					&& dev.Get("MIC0", 0, 1, 0, 0) == 3, 3);
 			});
 		}
@@ -404,7 +394,7 @@ namespace XConsole.Tests
 				Assert.Equal(new[] { 10, 0, 0, 5 }, doc.nDevIP);
 				Assert.Equal(255, doc.nDevSubnet[0]);
 				Assert.Equal(7, doc.nDevNetworkID);
-				Until(() => dev.strName.Trim() == "Stage Right" && dev.Get("%EN0", 0, 0, 0, 0) == 10 && dev.Get("%EN0", 0, 0, 8, 0) == 255
+				Ui.Until(() => dev.strName.Trim() == "Stage Right" && dev.Get("%EN0", 0, 0, 0, 0) == 10 && dev.Get("%EN0", 0, 0, 8, 0) == 255
 					&& dev.Get("%nN0", 0, 0, 0, 0) == 7, 3);
 			});
 		}

@@ -68,6 +68,17 @@ namespace XConsole.Tests
 			}
 		}
 
+		// Pumps the program's messages until fn holds, at most nSeconds
+		public static void Until(Func<bool> fn, int nSeconds)
+		{
+			DateTime end = DateTime.Now.AddSeconds(nSeconds);
+			while(!fn() && DateTime.Now < end)
+			{
+				Pump(20);
+			}
+			Assert.True(fn());
+		}
+
 		public static object Call(object obj, string strMethod, params object[] args)
 		{
 			return obj.GetType().GetMethod(strMethod, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(obj, args);
