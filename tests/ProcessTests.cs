@@ -129,6 +129,8 @@ namespace XConsole.Tests
 		{
 			string strFolder = Path.Combine(Path.GetTempPath(), "XConsoleProcessTests");
 			Directory.CreateDirectory(strFolder);
+			// Mono's file dialog hangs on Open or Save when the folder it remembers is gone: let it start afresh
+			File.Delete(Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? "", ".mono", "mwf_config"));
 			return Path.Combine(strFolder, strName);
 		}
 
