@@ -102,7 +102,7 @@ namespace XConsole
 			{
 				if(doc.config.GetParamInt("Int_CommOnline",i) == 1)
 				{
-					str += "Device " + sys.NumToStr(i+1) + ": " + doc.strDevName[i] + "   " + doc.strDevProductName[i] + "   Firmware v" + doc.strDevVer + "\n";
+					str += "Device " + sys.NumToStr(i+1) + ": " + doc.strDevName[i] + "   " + doc.strDevProductName[i] + "\n";
 				}
 			}
 			labelDev.Text = (str == "") ? "No device connected" : str;

@@ -466,7 +466,8 @@ namespace XConsole
 
 		public void UpSync(bool bForce)
 		{
-			if(!bConnect || bBusy || (!bForce && doc.bUpsyncPass[nDev])) return;
+			if(!bConnect || bBusy) return;
+			if(!bForce && doc.bUpsyncPass[nDev]) { ReadFacts(); return; }
 			bBusy = true;
 			parent.Block(nDev, true);
 			parent.WndStatus(nDev, "Synchronizing with the device");

@@ -171,5 +171,24 @@ namespace XConsole.Tests
 				dev2.Stop();
 			}
 		}
+
+		// Opening a device window reads that device's facts again, not those of the device read last
+		[Fact]
+		public void OpeningADeviceReadsItsOwnFacts()
+		{
+			Device dev2 = new Device(new string[] { "--id", "5", "--ip", "127.0.0.3", "--version", "8.50" });
+			dev2.Start();
+			try
+			{
+				Ui.Until(() => doc.bUpsyncPass[5], 25);
+				Assert.Equal("8.50", doc.strDevVer);
+				frame.WndDevOpen(1, false);
+				Assert.Equal("9.07", doc.strDevVer);
+			}
+			finally
+			{
+				dev2.Stop();
+			}
+		}
 	}
 }
