@@ -90,6 +90,8 @@ namespace XConsole
                                                 portSerial.Close();
                                         }
                                     }
+                                    else
+                                        continue;
                                 }
                                 else
                                     continue;
@@ -131,7 +133,11 @@ namespace XConsole
                 if (portSerial.BytesToRead > 0)
                 {
                     count = portSerial.Read(rxData, 0, portSerial.BytesToRead);
-                    if (!checkPack(rxData, count)) return info;
+                    if (!checkPack(rxData, count))
+                    {
+                        portSerial.Close();
+                        return info;
+                    }
                     ipAdr = getDeviceIP(rxData, count);
                     Array.Copy(ipAdr, info, ipAdr.Length);
                     info[4] = (byte)getDevId(rxData, count);

@@ -238,7 +238,7 @@ namespace XConsole
 			checkBoxLP.Checked = doc.DatGet("Int_XFE0", nDev, 1, nCh, 1) > 0;
 			numericUpDownHP.Value = Math.Max(0, doc.DatGet("Int_XFF0", nDev, 1, nCh, 0)) + 20;
 			numericUpDownLP.Value = Math.Max(0, doc.DatGet("Int_XFF0", nDev, 1, nCh, 1)) + 20;
-			comboBoxSteep.SelectedIndex = Math.Max(0, Math.Min(doc.DatGet("Int_XTP0", nDev, 1, nCh, 0), comboBoxSteep.Items.Count - 1));
+			comboBoxSteep.SelectedIndex = Math.Min(Math.Max(0, doc.DatGet("Int_XTP0", nDev, 1, nCh, 0)), comboBoxSteep.Items.Count - 1);
 			groupBoxSteep.Text = "Steepness (Out " + sys.NumToStr((nCh & ~1) + 1) + "-" + sys.NumToStr((nCh | 1) + 1) + ")";
 			bLoad = false;
 		}

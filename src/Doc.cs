@@ -639,7 +639,7 @@ namespace XConsole
             int nDot = strFile.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
             if (nDot < 0)
             {
-                nDot = 0;
+                nDot = -1;
             }
 
             strFileName[nDev] = sys.SubString(strFile, nDot + 1, -1);
@@ -770,7 +770,7 @@ namespace XConsole
             int nDot = strFile.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
             if (nDot < 0)
             {
-                nDot = 0;
+                nDot = -1;
             }
 
             strFileName[nDev] = sys.SubString(strFile, nDot + 1, -1);
@@ -1020,8 +1020,6 @@ namespace XConsole
             ArrayList arrFolder = new ArrayList();
             OpenFileDialog dlgOpen;
 
-            nWndCount = 0;
-
             // Select File
             if (!bStartup)
             {
@@ -1040,6 +1038,8 @@ namespace XConsole
             {
                 strFolder = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + "XStartup.xcad";
             }
+
+            nWndCount = 0;
 
             // Clear wnd
             for (int wi = 0; wi < 50; wi++)
@@ -1680,7 +1680,7 @@ namespace XConsole
                 }
 
                 nLink = config.GetParamInt(strLink, nCh);
-                if (nLink > 0)
+                if (bLinkEnable && nLink > 0)
                 {
                     for (i = 0; i < 8; i++)
                     {
@@ -2102,7 +2102,7 @@ namespace XConsole
         ////////////
         public bool CtlNew(int nWndID, string strCtlType)
         {
-            if (WndCtlCount(nWndID) < 1000)
+            if (CtlCount() < 1000)
             {
                 ctl[CtlCount()].Init(CtlCount(), strCtlType);
                 wnd[nWndID].nChildCtlID.Add(CtlCount());

@@ -1008,8 +1008,8 @@ namespace XConsole
 					nPlotMag.Add(G0);
 				if(doc.bGraphPlotPhase)
 				{
-					while(P0 >  3.1416d)P0 -= 3.1416d;
-					while(P0 < -3.1416d)P0 += 3.1416d;
+					while(P0 >  3.1416d)P0 -= 6.2832d;
+					while(P0 < -3.1416d)P0 += 6.2832d;
 					nPlotPhase.Add(P0);
 				}
 			}
@@ -2060,6 +2060,7 @@ namespace XConsole
 						if(doc.bGraphPlotCh[j])
 						{
 							GraphGetEQPlot(j);
+							Pen penMag = new Pen(pen1), penPhase = new Pen(pen2);
 
 							for(i=0;i<rectPlot.Width-1;i++)
 							{
@@ -2074,7 +2075,7 @@ namespace XConsole
 										      rectPlot.Height / (max-min));
 									if(doc.bGraphPlotMag && i>0)
 										e.Graphics.DrawLine(
-											new Pen(pen1),
+											penMag,
 											new Point(rectPlot.Left+i-1,cntx),
 											new Point(rectPlot.Left+i,cnt));
 									cntx = cnt;
@@ -2090,12 +2091,14 @@ namespace XConsole
 										(int)((max-retVal) *
 										      rectPlot.Height / (max-min));
 									if(i>0)
-										e.Graphics.DrawLine(new Pen(pen2),new Point(
+										e.Graphics.DrawLine(penPhase,new Point(
 											rectPlot.Left+i-1,cntx2),new Point(
 											rectPlot.Left+i  ,cnt2));
 									cntx2 = cnt2;
 								}
 							}
+							penMag.Dispose();
+							penPhase.Dispose();
 						}
 
 						if(j == nCh)
@@ -2639,6 +2642,7 @@ namespace XConsole
 
 					if(nBand < 0)	nBand *= -1;
 					max		= doc.DatMax(nDev,"Int_EQB0");
+					if(nBand > max)	nBand = max;
 
 					doc.DatSet("Int_EQB0",nDev,nIO,nCh,nEQCtlNum,nBand,true,true);
 
@@ -2658,7 +2662,7 @@ namespace XConsole
 						((double)(e.X-(double)rectXCtl[nXCtlNum].Left)/10);
 
 					if(nSlope < 0)  nSlope *= -1;
-					max		= doc.DatMax(nDev,"Int_XRF0");
+					max		= doc.DatMax(nDev,"Int_XRS0");
 					if(nSlope > max)	nSlope = max;
 
 					doc.DatSet("Int_XRS0",nDev,nIO,nCh,nXCtlNum,

@@ -1533,7 +1533,11 @@ namespace XConsole
                 myProcess.Start();
             }
 
-            catch {}
+            catch
+            {
+                DlgMsgBox dlgMsgBox = new DlgMsgBox("Help file could not be opened", "Error", Color.Red, 0);
+                dlgMsgBox.ShowDialog();
+            }
 
 
 		}

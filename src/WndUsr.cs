@@ -756,7 +756,7 @@ namespace XConsole
                         for(j = 0; j < doc.WndCtlCount(i); j++)
                         {
                             if(doc.nSecurityLevel < 2 && strChild == doc.ctl[doc.wnd[i].nChildCtlID[j]].GetParamStr("Str_ChildID") &&
-                                nID != j && parent.wndUsr[i].modCtl[j] != null)
+                                (i != nWndID || nID != j) && parent.wndUsr[i] != null && parent.wndUsr[i].modCtl[j] != null)
                             {
                                 parent.wndUsr[i].modCtl[j].SetDat(0);
                             }
@@ -1536,6 +1536,7 @@ namespace XConsole
 			{
 				ModCtlDelete(j);
 			}
+			dlg.Dispose();
 		}
 
 		public void MouseDownSignal(Point ptMouse)
@@ -1773,9 +1774,10 @@ namespace XConsole
 			{
             	if(bGroupSelect)
             	{
-                	e.Graphics.DrawRectangle(new Pen(Color.LightGray), rectGroupSelect);
+                	e.Graphics.DrawRectangle(Pens.LightGray, rectGroupSelect);
             	}
             }
+            stringFormat.Dispose();
         }
 
         private void OnMouseDown(object sender, MouseEventArgs e)
@@ -1850,7 +1852,7 @@ namespace XConsole
 
 		private void OnKeyDown(object sender, KeyEventArgs e)
 		{
-			if(e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right)
+			if(modCtl[nModSelected] != null && (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right))
 			{
 				if(modCtl[nModSelected].StrType() == "Label" || modCtl[nModSelected].StrType() == "Editer")
                 {
@@ -1864,8 +1866,8 @@ namespace XConsole
 				ModCtlTab(nModSelected, e.KeyCode);
 				e.Handled = true;
 			}
-			if(e.KeyCode == Keys.Return ||
-				(modCtl[nModSelected].StrType() == "Button" && e.KeyCode == Keys.Space))
+			if(modCtl[nModSelected] != null && (e.KeyCode == Keys.Return ||
+				(modCtl[nModSelected].StrType() == "Button" && e.KeyCode == Keys.Space)))
             {
 				modCtl[nModSelected].KeyEnter();
 			}

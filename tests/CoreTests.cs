@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using Xunit;
@@ -92,6 +93,20 @@ namespace XConsole.Tests
 			doc.WndDelete(nWnd);
 			Assert.Equal(nWnd, doc.WndIdx("Str_ID", "WndTest"));
 			Assert.Equal(new[] { nCtl }, doc.wnd[nWnd].nChildCtlID.ToArray());
+
+			// a cancelled open keeps the design
+			Ui.fnAnswer = dlg => DialogResult.Cancel;
+			Assert.False(doc.XmlCADOpen(false));
+			Assert.Equal(nWnd + 1, doc.nWndCount);
+
+			// a new window without controls takes keys (Control.OnKeyDown raises its KeyDown), and Escape closes it
+			Ui.Call(frame, "OnMenuSetupWndNew", null, EventArgs.Empty);
+			WndUsr wnd = frame.wndUsr[doc.nWndCount - 1];
+			foreach(Keys key in new[] { Keys.Down, Keys.Return, Keys.Escape })
+			{
+				typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(wnd, new object[] { new KeyEventArgs(key) });
+			}
+			Assert.False(wnd.Visible);
 		}
 
 		[Fact]
@@ -145,6 +160,16 @@ namespace XConsole.Tests
 			Assert.Equal(100, doc.DatGet("Int_LVL0", 1, 1, 5, 0));
 			Assert.Equal(120, doc.DatGet("Int_LVL0", 1, 1, 1, 0));
 			Assert.Equal(120, doc.DatGet("Int_LVL0", 1, 0, 0, 0));
+
+			// an older file's bandwidths are converted once each: the conversion does not copy through the link
+			doc.config.SetParamInt("Int_Link_Dev1_Out_EQ", 1, 0);
+			doc.config.SetParamInt("Int_Link_Dev1_Out_EQ", 1, 1);
+			string strFile = Path.Combine(strTemp, "old.xdat");
+			File.WriteAllText(strFile, "<Root><Format>XData</Format><Version>8.50</Version><Audio>" +
+				"<Out1><Int_EQB0>31,31,31,31,31,31,31,31</Int_EQB0></Out1><Out2><Int_EQB0>31,31,31,31,31,31,31,31</Int_EQB0></Out2></Audio></Root>");
+			Assert.True(doc.XmlDatOpen(1, false, strFile));
+			Assert.Equal(82, doc.DatGet("Int_EQB0", 1, 1, 0, 0));
+			Assert.Equal(82, doc.DatGet("Int_EQB0", 1, 1, 1, 0));
 		}
 
 		[Fact]

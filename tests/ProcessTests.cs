@@ -352,6 +352,12 @@ namespace XConsole.Tests
 				Assert.Equal(2, doc.DatGet("Int_XTP0", 1, 1, 1, 0));
 				Assert.Equal(0, doc.DatGet("Int_XTP0", 1, 1, 2, 0));
 				Ui.Until(() => dev.Get("XFE0", 1, 1, 0, 0) == 1 && dev.Get("XFF0", 1, 1, 0, 0) == 80 && dev.Get("%TP0", 0, 0, 0, 0) == 2, 3);
+
+				// without the steepness module the dialog still opens, with no steepness chosen
+				doc.mod[doc.ModIdx("XTP0")].SetParamStr("Str_Module", "");
+				int nSteep = -2;
+				Press(wnd, doc, "%P_FIRSETUP", Answer<DlgSetupFIR>(dlg => nSteep = Find<ComboBox>(dlg, "comboBoxSteep").SelectedIndex));
+				Assert.Equal(-1, nSteep);
 			});
 		}
 
