@@ -1269,7 +1269,7 @@ namespace XConsole
                 elemC = XmlCreateElement(doc, "Child", "", elemD);
                 for (j = 0; j < wnd[i].nChildCtlID.Count; j++)
                 {
-                    int nIdx = (int)wnd[i].nChildCtlID[j];
+                    int nIdx = wnd[i].nChildCtlID[j];
                     elemM = XmlCreateElement(doc, ctl[nIdx].strType, "", elemC);
                     for (int k = 0; k < ctl[nIdx].strParam.Count; k++)
                     {
@@ -1978,7 +1978,7 @@ namespace XConsole
         {
             while (WndCtlCount(nWndID) > 0) 
             {
-                CtlDelete(nWndID, (int)wnd[nWndID].nChildCtlID[0]);
+                CtlDelete(nWndID, wnd[nWndID].nChildCtlID[0]);
             }
 
             nWndCount--;
@@ -2139,9 +2139,9 @@ namespace XConsole
             {
                 for (j = 0; j < WndCtlCount(i); j++)
                 {
-                    if ((int)wnd[i].nChildCtlID[j] > nCtlID)
+                    if (wnd[i].nChildCtlID[j] > nCtlID)
                     {
-                        wnd[i].nChildCtlID[j] = (int)wnd[i].nChildCtlID[j] - 1;
+                        wnd[i].nChildCtlID[j] = wnd[i].nChildCtlID[j] - 1;
                     }
                 }
             }

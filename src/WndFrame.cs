@@ -621,7 +621,7 @@ namespace XConsole
 			{
 				for(int j=0;j<doc.wnd[i].nChildCtlID.Count;j++)
 				{
-					if(strID == doc.ctl[(int)doc.wnd[i].nChildCtlID[j]].GetParamStr("Str_ChildID"))
+					if(strID == doc.ctl[doc.wnd[i].nChildCtlID[j]].GetParamStr("Str_ChildID"))
 					{
 						if(wndUsr[i].modCtl[j]!=null)
 						{
