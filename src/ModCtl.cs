@@ -450,9 +450,9 @@ namespace XConsole
 							Math.Pow(400.4d*(273.15d+(double)doc.config.GetParamInt("Int_DelayTemp")), 1d/2d);
 						
 						textBoxM.Text =
-							sys.NumToStr((double)(nDat*speedOfSound/96000d), 2)+" m";
+							sys.NumToStr(nDat*speedOfSound/96000d, 2)+" m";
 						textBoxFt.Text =
-							sys.NumToStr((double)((nDat*speedOfSound/96000d)*(100d/2.54d/12d)), 2)+" ft";
+							sys.NumToStr((nDat*speedOfSound/96000d)*(100d/2.54d/12d), 2)+" ft";
 					}
 				}
 			}
@@ -666,7 +666,7 @@ namespace XConsole
 				sO	= Math.Sin(O);
 				cO	= Math.Cos(O);
 				Q	= Math.Pow(2d,nEQBand[_nCh,i]/2d);
-				Q	/= (Math.Pow(2d,(double)nEQBand[_nCh,i]) - 1d);
+				Q	/= (Math.Pow(2d,nEQBand[_nCh,i]) - 1d);
 				A	= Math.Sqrt(G)/Q;
 
 
@@ -749,7 +749,7 @@ namespace XConsole
 				}
 				else if(nEQType[_nCh,i] == 4)	// GEQ
 				{	
-					nScale	= (double)nEQFreq[_nCh,i]/32000d*0.6d+0.001d;
+					nScale	= nEQFreq[_nCh,i]/32000d*0.6d+0.001d;
 					nRadius	= Math.Log10(Q+0.5d)/1.86d*nScale+(1-nScale);
 					if(nRadius < 1-nScale)	nRadius = 1-nScale;
 					if(nRadius > 0.999999)	nRadius = 0.999999d;
@@ -972,7 +972,7 @@ namespace XConsole
 							doc.DatGet("Int_XTP0",nDev,nIO,_nCh,0)*nFaderDotSize+nFaderDotSize)));
 						else
 						G0 += 10d*Math.Log10(1/
-						(1+Math.Pow((double)w2/(doc.DatGet("Int_XFF0",nDev,nIO,_nCh,1)+20),
+						(1+Math.Pow(w2/(doc.DatGet("Int_XFF0",nDev,nIO,_nCh,1)+20),
 							doc.DatGet("Int_XTP0",nDev,nIO,_nCh,0)*nFaderDotSize+nFaderDotSize)));
 					}
 					else if(nXType[_nCh,j] > 0)
@@ -2618,7 +2618,7 @@ namespace XConsole
 					}
 
 					double	dat	=
-					(double)(nNullY-(double)e.Y+(double)ptMouseDiff.Y)/
+					(nNullY-(double)e.Y+(double)ptMouseDiff.Y)/
 					(double)rectPlot.Height*
 					(doc.config.GetParamInt("Int_GraphPlotMax")-
 					doc.config.GetParamInt("Int_GraphPlotMin"));
@@ -2638,7 +2638,7 @@ namespace XConsole
 				if(bEQCtlBand)
 				{
 					nBand	=(int)
-						((double)(e.X-(double)rectEQCtl[nEQCtlNum].Left-4)*199/nWidthOct);
+						((e.X-(double)rectEQCtl[nEQCtlNum].Left-4)*199/nWidthOct);
 
 					if(nBand < 0)	nBand *= -1;
 					max		= doc.DatMax(nDev,"Int_EQB0");
@@ -2659,7 +2659,7 @@ namespace XConsole
 				if(bXCtlSlope)
 				{
 					nSlope	=(int)
-						((double)(e.X-(double)rectXCtl[nXCtlNum].Left)/10);
+						((e.X-(double)rectXCtl[nXCtlNum].Left)/10);
 
 					if(nSlope < 0)  nSlope *= -1;
 					max		= doc.DatMax(nDev,"Int_XRS0");

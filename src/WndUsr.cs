@@ -35,7 +35,7 @@ namespace XConsole
 			InitializeComponent();
 
             parent = _parent;
-            MdiParent = (System.Windows.Forms.Form)_parent;
+            MdiParent = _parent;
             nWndID = nID;
             doc = _doc;
             sys = _sys;

@@ -26,7 +26,7 @@ namespace XConsole.Tests
 			{
 				if(!(dlg is T)) return DialogResult.OK;
 				fnSet((T)dlg);
-				((Button)dlg.AcceptButton).PerformClick();
+				dlg.AcceptButton.PerformClick();
 				return DialogResult.None;
 			};
 		}

@@ -240,7 +240,7 @@ namespace XConsole.Tests
 						Find<CheckBox>(dlg, "checkBoxEQ").Checked = true;
 						Find<CheckedListBox>(dlg, "checkedListBoxIn").SetItemChecked(0, true);
 						Find<CheckedListBox>(dlg, "checkedListBoxOut").SetItemChecked(1, true);
-						((Button)dlg.AcceptButton).PerformClick();
+						dlg.AcceptButton.PerformClick();
 						return DialogResult.None;
 					}
 					return FileAnswer(dlg, strFile);
