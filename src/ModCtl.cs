@@ -311,7 +311,7 @@ namespace XConsole
 				nFaderDatNull		= doc.ModDatDefault(
 										nDev,
 										doc.ctl[nCtlID].GetParamStr("Str_Module"));
-				timer1.Interval	= nFaderDotSize;
+				timer1.Interval	= 10;
 			}
 
 			if(StrType()=="Graph")
@@ -969,11 +969,11 @@ namespace XConsole
 						if(j == 0)
 						G0 += 10d*Math.Log10(1/
 						(1+Math.Pow((doc.DatGet("Int_XFF0",nDev,nIO,_nCh,0)+20)/w2,
-							doc.DatGet("Int_XTP0",nDev,nIO,_nCh,0)*nFaderDotSize+nFaderDotSize)));
+							doc.DatGet("Int_XTP0",nDev,nIO,_nCh,0)*10+10)));
 						else
 						G0 += 10d*Math.Log10(1/
 						(1+Math.Pow(w2/(doc.DatGet("Int_XFF0",nDev,nIO,_nCh,1)+20),
-							doc.DatGet("Int_XTP0",nDev,nIO,_nCh,0)*nFaderDotSize+nFaderDotSize)));
+							doc.DatGet("Int_XTP0",nDev,nIO,_nCh,0)*10+10)));
 					}
 					else if(nXType[_nCh,j] > 0)
 					{
@@ -1161,11 +1161,11 @@ namespace XConsole
 				textBoxMs.Top = this.Size.Height-textBoxSize.Height-2;
 				textBoxMs.Size = textBoxSize;
 				
-				textBoxM.Left = textBoxMs.Right+nFaderDotSize;
+				textBoxM.Left = textBoxMs.Right+10;
 				textBoxM.Top = textBoxMs.Location.Y;
 				textBoxM.Size = textBoxSize;
 				
-				textBoxFt.Left = textBoxM.Right+nFaderDotSize;
+				textBoxFt.Left = textBoxM.Right+10;
 				textBoxFt.Top = textBoxM.Location.Y;
 				textBoxFt.Size = textBoxSize;
 			}
@@ -1813,7 +1813,7 @@ namespace XConsole
 			else if(StrType() == "Editer")
 			{
 				Point[] ptTriangle	= new Point[3];
-				int arrowHeight		= nFaderDotSize;
+				int arrowHeight		= 10;
 
 				stringFormatTitle.Alignment = StringAlignment.Far;
 
@@ -1904,9 +1904,9 @@ namespace XConsole
 				int	lim		= ((max-min)/5);
 
 				int wL		= 40;
-				int wR		= nFaderDotSize;
-				int wT		= nFaderDotSize;
-				int wB		= nFaderDotSize+20;
+				int wR		= 10;
+				int wT		= 10;
+				int wB		= 10+20;
 				Rectangle	rectGraph	= new Rectangle(0,0,
 					this.ClientRectangle.Width,
 					this.ClientRectangle.Height);
@@ -1939,7 +1939,7 @@ namespace XConsole
 						new Font("Arial",8,FontStyle.Bold),
 						new SolidBrush(Color.LightGray),
 						new Rectangle(
-						4,cnt - nFaderDotSize,
+						4,cnt - 10,
 						36,20),
 						stringFormatRight);
 				}
@@ -1967,21 +1967,21 @@ namespace XConsole
 							new Rectangle(cnt-18,rectPlot.Bottom,40,16),
 							stringFormatCenter);
 
-						if(j==0 && i==nFaderDotSize)
+						if(j==0 && i==10)
 						e.Graphics.DrawString("100",
 							new Font("Arial",8,FontStyle.Bold),
 							new SolidBrush(Color.LightGray),
 							new Rectangle(cnt-20,rectPlot.Bottom,40,16),
 							stringFormatCenter);
 
-						if(j==1 && i==nFaderDotSize)
+						if(j==1 && i==10)
 						e.Graphics.DrawString("1k",
 							new Font("Arial",8,FontStyle.Bold),
 							new SolidBrush(Color.LightGray),
 							new Rectangle(cnt-20,rectPlot.Bottom,40,16),
 							stringFormatCenter);
 
-						if(j==2 && i==nFaderDotSize)
+						if(j==2 && i==10)
 						e.Graphics.DrawString("10k",
 							new Font("Arial",8,FontStyle.Bold),
 							new SolidBrush(Color.LightGray),
@@ -2134,7 +2134,7 @@ namespace XConsole
 									(int)((max-nEQLevel[j,i])*rectPlot.Height/(max-min))-4,
 								8,8);
 							Rectangle rectC	= rectEQCtl[i];
-							rectC.Offset(-(nFaderDotSize-4)/2,0);
+							rectC.Offset(-(10-4)/2,0);
 							rectC.Width		= 16;
 
 							e.Graphics.DrawString(
@@ -2147,7 +2147,7 @@ namespace XConsole
 							if(i == nEQCtlNum)
 							{
 								m = (int)(nEQBand[j,i]*nWidthOct/2);
-								if(m < nFaderDotSize) m = nFaderDotSize;
+								if(m < 10) m = 10;
 								if(i<8 && ((nEQType[j,i] >= 0 && nEQType[j,i] <= 2) ||
 									nEQType[j,i] == 4))
 								{
@@ -2205,7 +2205,7 @@ namespace XConsole
 								if(bXCtl && i == nXCtlNum)
 								{
 									m = (doc.DatMax(nDev,"Int_XRS0")-
-										doc.DatGet("Int_XRS0",nDev,nIO,j,i))*nFaderDotSize+nFaderDotSize;
+										doc.DatGet("Int_XRS0",nDev,nIO,j,i))*10+10;
 									Rectangle	rectL	= rectXCtl[i];
 									Rectangle	rectR	= rectXCtl[i];
 									rectL.Offset	(-m,0);
@@ -2372,7 +2372,7 @@ namespace XConsole
 							}
 							if(bFaderUpCapture || bFaderDownCapture)
 							{
-								timer0.Interval = nFaderDotSize;
+								timer0.Interval = 10;
 								nTimerCtr		= 0;
 								timer0.Start();
 							}
@@ -2396,7 +2396,7 @@ namespace XConsole
 							}
 							if(bFaderUpCapture || bFaderDownCapture)
 							{
-								timer0.Interval = nFaderDotSize;
+								timer0.Interval = 10;
 								nTimerCtr		= 0;
 								timer0.Start();
 							}
@@ -2437,7 +2437,7 @@ namespace XConsole
 							bFaderDownCapture = true;
 						if(bFaderUpCapture || bFaderDownCapture)
 						{
-							timer0.Interval = nFaderDotSize;
+							timer0.Interval = 10;
 							nTimerCtr		= 0;
 							timer0.Start();
 							return;
@@ -2468,7 +2468,7 @@ namespace XConsole
 						else if(i < 8 && i == nEQCtlNum)
 						{
 							m = (int)(nEQBand[nCh,i]*nWidthOct/2);
-							if(m < nFaderDotSize) m = nFaderDotSize;
+							if(m < 10) m = 10;
 							Rectangle	rectL	= rectEQCtl[i];
 							Rectangle	rectR	= rectEQCtl[i];
 							rectL.Offset	(-m,0);
@@ -2532,8 +2532,8 @@ namespace XConsole
 							else if(bXCtl && i == nXCtlNum)
 							{
 								m = (doc.DatMax(nDev,"Int_XRS0")-
-									doc.DatGet("Int_XRS0",nDev,nIO,nCh,i))*nFaderDotSize+nFaderDotSize;
-								if(m < nFaderDotSize) m = nFaderDotSize;
+									doc.DatGet("Int_XRS0",nDev,nIO,nCh,i))*10+10;
+								if(m < 10) m = 10;
 								Rectangle	rectL	= rectXCtl[i];
 								Rectangle	rectR	= rectXCtl[i];
 								rectL.Offset	(-m,0);
@@ -2810,7 +2810,7 @@ namespace XConsole
 
 				if(nTimerCtr == 1)	timer0.Interval = 500;
 				if(nTimerCtr == 3)	timer0.Interval = 100;
-				if(nTimerCtr == 20)	timer0.Interval = nFaderDotSize;
+				if(nTimerCtr == 20)	timer0.Interval = 10;
 
 				if(bFaderUpCapture)
 				{
