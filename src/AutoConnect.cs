@@ -289,13 +289,11 @@ namespace XConsole
             byte[] ip = new byte[4];
             TcpClient client = null;
             NetworkStream stream = null;
-            int i;
             while (thread.ThreadState != ThreadState.Aborted)
             {
                 remoteIpEndPoint = new IPEndPoint(IPAddress.Any, 0);
                 rxBuff = server.Receive(ref remoteIpEndPoint);
-                i = rxBuff.Length;
-                if (i > 0)
+                if (rxBuff.Length > 0)
                 {
                     if (checkPack(rxBuff, rxBuff.Length))
                     {

@@ -1821,12 +1821,6 @@ namespace XConsole
                 double dblStart1 = mod[nMod].GetParamDbl("Dbl_DataMin1", nModeAlt);
                 double dblEnd1 = mod[nMod].GetParamDbl("Dbl_DataMax1", nModeAlt);
                 int nStepCount1 = mod[nMod].GetParamInt("Int_DataSteps1");
-                double dblStart2 = mod[nMod].GetParamDbl("Dbl_DataMin2", nModeAlt);
-                double dblEnd2 = mod[nMod].GetParamDbl("Dbl_DataMax2", nModeAlt);
-                int nStepCount2 = mod[nMod].GetParamInt("Int_DataSteps2");
-                double dblStart3 = mod[nMod].GetParamDbl("Dbl_DataMin3", nModeAlt);
-                double dblEnd3 = mod[nMod].GetParamDbl("Dbl_DataMax3", nModeAlt);
-                int nStepCount3 = mod[nMod].GetParamInt("Int_DataSteps3");
 
                 double c = Math.Pow(400.4 * (273.15 + config.GetParamInt("Int_DelayTemp")), 0.5);
 

@@ -1154,8 +1154,7 @@ namespace XConsole
 			}
 			else if(StrType() == "DelayFader")
 			{
-				Size newSize = this.Size;
-				Size textBoxSize = new Size(new Point((newSize.Width-20)/3, 25));
+				Size textBoxSize = new Size(new Point((this.Size.Width-20)/3, 25));
 				
 				textBoxMs.Left = 0;
 				textBoxMs.Top = this.Size.Height-textBoxSize.Height-2;

@@ -1387,7 +1387,6 @@ namespace XConsole
 				dlgSetupPortCon.nIP[i,2]	= doc.config.GetParamInt("Int_CommIP3",i);
 				dlgSetupPortCon.nIP[i,3]	= doc.config.GetParamInt("Int_CommIP4",i);
 			}
-			string[] str= SerialPort.GetPortNames();
 			for(i=0;i<256;i++)
 			{
 				dlgSetupPortCon.bComPortAvailable[i] = PortCheck(i);

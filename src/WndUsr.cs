@@ -448,7 +448,6 @@ namespace XConsole
                 string strMod = ModGetCtlStr(i, "Str_Module");
 				string strProc = ModGetCtlStr(i, "Str_Process");
 				string strName = ModGetCtlStr(i, "Str_Name");
-				string strChild = ModGetCtlStr(i, "Str_ChildID");
 				bool bShow = false;
     			if(doc.bSetup || strMod == "" || (doc.DatGet(datInfo.GetTitleFromMod(strMod), modCtl[i].nDev, modCtl[i].nIO, modCtl[i].nCh, modCtl[i].nAux) != -10000))
                 {
@@ -743,7 +742,6 @@ namespace XConsole
             int i, j;
             int nCtlID = modCtl[nID].nCtlID;
             string strTitle = datInfo.GetTitleFromMod(doc.ctl[nCtlID].GetParamStr("Str_Module"));
-            string strName = doc.ctl[nCtlID].GetParamStr("Str_Name");
             if(modCtl[nID].StrType() == "Button")
             {
                 string strChild = doc.ctl[nCtlID].GetParamStr("Str_ChildID");
@@ -952,8 +950,6 @@ namespace XConsole
 									}
 									else
 									{
-										sys.StrEncode(dlg.textBoxName.Text, 12);
-
 										for(i = 0; i < 12; i++)
 										{
 											char c;
@@ -1819,7 +1815,6 @@ namespace XConsole
             {
 				rectGroupSelect = new Rectangle(Math.Min(e.X, ptGroupSelect.X),
 					Math.Min(e.Y, ptGroupSelect.Y), Math.Abs(ptGroupSelect.X - e.X), Math.Abs(ptGroupSelect.Y - e.Y));
-				new Point(e.X - ptGroupMove.X, e.Y - ptGroupMove.Y);
 				ptGroupMove.X = e.X;
 				ptGroupMove.Y = e.Y;
 				Invalidate();
