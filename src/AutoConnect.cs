@@ -223,10 +223,10 @@ namespace XConsole
             int index, type;
             byte[] ipAdr = new byte[4];
             byte b;
-            string strAdr;
+            string strCmd;
 
             index = -1;
-            strAdr = "";
+            strCmd = "";
             len -= 2;
             for (int i = 3; i < len; )
             {
@@ -235,7 +235,7 @@ namespace XConsole
                 {
                     if (i + b + 1 > rx.Length)
                         break;
-                    strAdr = Encoding.UTF8.GetString(rx, i, b + 1);
+                    strCmd = Encoding.UTF8.GetString(rx, i, b + 1);
                     i += b;
                 }
                 else if (b == 8)
@@ -258,7 +258,7 @@ namespace XConsole
                 {
                     type = rx[i++];
                 }
-                else if (b >= 16 && b <= 24 && strAdr == "%EN0")
+                else if (b >= 16 && b <= 24 && strCmd == "%EN0")
                 {
                     if (i + (b - 15) > rx.Length)
                         break;

@@ -260,7 +260,7 @@ namespace XConsole
         public bool XmlConfigOpen(bool bStartup)
         {
             int    i = -1;
-            string strFolder, strData;
+            string strFile, strData;
             bool   bData = false;
             bool   bFormat = false;
             bool   bTitleFormat = false;
@@ -278,7 +278,7 @@ namespace XConsole
                 dlgOpen.Filter = "Configuration files (*.xcfg)|*.xcfg";
                 if (dlgOpen.ShowDialog() == DialogResult.OK)
                 {
-                    strFolder = dlgOpen.FileName;
+                    strFile = dlgOpen.FileName;
                 }
                 else
                 {
@@ -287,11 +287,11 @@ namespace XConsole
             }
             else
             {
-                strFolder = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + "XStartup.xcfg";
+                strFile = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + "XStartup.xcfg";
             }
 
             // Open File
-            tRead = new XmlTextReader(strFolder);
+            tRead = new XmlTextReader(strFile);
             tRead.WhitespaceHandling = WhitespaceHandling.None;
             tRead.XmlResolver = null;
             try
@@ -636,13 +636,9 @@ namespace XConsole
                 }
             }
 
-            int nDot = strFile.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
-            if (nDot < 0)
-            {
-                nDot = -1;
-            }
+            int nSlash = strFile.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 
-            strFileName[nDev] = sys.SubString(strFile, nDot + 1, -1);
+            strFileName[nDev] = sys.SubString(strFile, nSlash + 1, -1);
             bProg[nDev] = false;
             
             bPass = true;
@@ -767,13 +763,9 @@ namespace XConsole
 
             tWrite.Close();
 
-            int nDot = strFile.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
-            if (nDot < 0)
-            {
-                nDot = -1;
-            }
+            int nSlash = strFile.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 
-            strFileName[nDev] = sys.SubString(strFile, nDot + 1, -1);
+            strFileName[nDev] = sys.SubString(strFile, nSlash + 1, -1);
             bProg[nDev] = false;
         }
 
@@ -782,7 +774,7 @@ namespace XConsole
             int    i = -1;
             int    j = 0;
             int    k = 0;
-            int    nTitleFormat = -1;
+            int    nProgFound = -1;
             string strData;
             bool   bData = false;
             bool   bFormat = false;
@@ -856,11 +848,11 @@ namespace XConsole
                                 {
                                     if (((string)arrFolder[1]).Length >= 6 && sys.SubString((string)arrFolder[1], 0, 6) == "Preset")
                                     {
-                                        nTitleFormat = -1;
+                                        nProgFound = -1;
                                         strData = "Preset" + sys.NumToStr(nProg + 1, 2, 0);
                                         if (bData && sys.SubString((string)arrFolder[1], 0, 8) == strData)
                                         {
-                                            nTitleFormat = nProg;
+                                            nProgFound = nProg;
 											int nIdx = ((string)arrFolder[1]).IndexOf( '_' );
 											if ( nIdx >= 0 )
 											{
@@ -879,7 +871,7 @@ namespace XConsole
                     }
                     if (arrFolder.Count == 4)
                     {
-                        if (nTitleFormat >= 0)
+                        if (nProgFound >= 0)
                         {
                             if (((string)arrFolder[2]).Length >= 3 && sys.SubString((string)arrFolder[2], 0, 2) == "In")
                             {
@@ -940,11 +932,11 @@ namespace XConsole
             XmlDocument doc = new XmlDocument();
             XmlTextWriter tWrite;
 
-            int nDot = strFile.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
+            int nSlash = strFile.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
             string strFolder = "";
-            if (nDot >= 0)
+            if (nSlash >= 0)
             {
-                strFolder = strFile.Substring(0, nDot + 1);
+                strFolder = strFile.Substring(0, nSlash + 1);
             }
 
             tWrite = new XmlTextWriter(strFile, null);
@@ -968,9 +960,9 @@ namespace XConsole
                 bool                    bFound = false;
 
                 strName = "Preset" + sys.NumToStr(i + 1, 2, 0) + "_" + strDevProgName[nDev, i];
-                foreach (System.IO.FileInfo dir1 in fi)
+                foreach (System.IO.FileInfo fileInfo in fi)
                 {
-                    strFile = dir1.Name;
+                    strFile = fileInfo.Name;
                     if (strFile == strName + ".xdat")
                     {
                         bFound = true;
@@ -1008,14 +1000,14 @@ namespace XConsole
         public bool XmlCADOpen(bool bStartup)
         {
             int    i = -1;
-            string strFolder, strData;
+            string strFile, strData;
             bool   bData = false;
             bool   bFormat = false;
             bool   bTitleFormat = false;
             bool   bTitleVersion = false;
             bool   bPass = false;
             bool   bParamData = false;
-            bool   bParam2 = false;
+            bool   bCtlParamData = false;
             XmlTextReader tRead;
             ArrayList arrFolder = new ArrayList();
             OpenFileDialog dlgOpen;
@@ -1027,7 +1019,7 @@ namespace XConsole
                 dlgOpen.Filter = "CAD Design files (*.xcad)|*.xcad";
                 if (dlgOpen.ShowDialog() == DialogResult.OK)
                 {
-                    strFolder = dlgOpen.FileName;
+                    strFile = dlgOpen.FileName;
                 }
                 else
                 {
@@ -1036,7 +1028,7 @@ namespace XConsole
             }
             else
             {
-                strFolder = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + "XStartup.xcad";
+                strFile = Application.StartupPath + System.IO.Path.DirectorySeparatorChar + "XStartup.xcad";
             }
 
             nWndCount = 0;
@@ -1048,7 +1040,7 @@ namespace XConsole
             }
 
             // Open File
-            tRead = new XmlTextReader(strFolder);
+            tRead = new XmlTextReader(strFile);
             tRead.WhitespaceHandling = WhitespaceHandling.None;
             tRead.XmlResolver = null;
             try
@@ -1091,13 +1083,13 @@ namespace XConsole
                             }
                             bParamData = false;
                         }
-                        if (bParam2)
+                        if (bCtlParamData)
                         {
                             if (i >= 0)
                             {
                                 ctl[CtlCount() - 1].SetParamRaw(i, strData);
                             }
-                            bParam2 = false;
+                            bCtlParamData = false;
                         }
                     }
 
@@ -1106,7 +1098,7 @@ namespace XConsole
                     {
                         bData = false;
                         bParamData = false;
-                        bParam2 = false;
+                        bCtlParamData = false;
                         arrFolder.RemoveAt(arrFolder.Count - 1);
                     }
 
@@ -1176,7 +1168,7 @@ namespace XConsole
                                 i = ctl[CtlCount() - 1].GetParamIdx((string)arrFolder[5]);
                                 if (i >= 0)
                                 {
-                                    bParam2 = true;
+                                    bCtlParamData = true;
                                 }
                             }
                         }

@@ -975,7 +975,7 @@ namespace XConsole
 			if(!doc.bPortConnect){return;}
 			int			i;
 			byte[]		strTxBuffer = new byte[1024];
-			int			nTxInitialByteCount=0;
+			int			nTxByteCount=0;
 			int			nVal,nCmd,nIO,nCh,nAux,nCol;
 			byte		c;
 			bool		bPass;
@@ -1016,15 +1016,15 @@ namespace XConsole
 			}
 			if(strTargetCmd.Count<=0){return;}
 
-			nTxInitialByteCount = 0;
-			strTxBuffer[nTxInitialByteCount++] = 1;
+			nTxByteCount = 0;
+			strTxBuffer[nTxByteCount++] = 1;
 
 			//command write/read
 			if(bWrite)
-				strTxBuffer[nTxInitialByteCount++] = 87;
+				strTxBuffer[nTxByteCount++] = 87;
 			else
-				strTxBuffer[nTxInitialByteCount++] = 82;
-			strTxBuffer[nTxInitialByteCount++] = 127;
+				strTxBuffer[nTxByteCount++] = 82;
+			strTxBuffer[nTxByteCount++] = 127;
 
 			//command type
 				while(strTargetCmd.Count>0 	|| nTargetIO.Count>0 
@@ -1039,10 +1039,10 @@ namespace XConsole
 							str = ((string)strTargetCmd[0]);
 							if(str.Length>=4)
 							{
-								strTxBuffer[nTxInitialByteCount++] = 3;
+								strTxBuffer[nTxByteCount++] = 3;
 								for(i=0;i<4;i++)
 								{
-									strTxBuffer[nTxInitialByteCount++] = (byte)str[i];
+									strTxBuffer[nTxByteCount++] = (byte)str[i];
 								}
 							}
 						}
@@ -1052,17 +1052,17 @@ namespace XConsole
 						if(bInitial)
 						{
 							bInitial = false;
-							strTxBuffer[nTxInitialByteCount++] = 8; 
-							strTxBuffer[nTxInitialByteCount++] = sys.ConvNumToAsc(nDev,0);
+							strTxBuffer[nTxByteCount++] = 8; 
+							strTxBuffer[nTxByteCount++] = sys.ConvNumToAsc(nDev,0);
 						}
 
 						if(nTargetIO.Count>0)
 						{
 							if((int)nTargetIO[0]>=0)
 							{
-								strTxBuffer[nTxInitialByteCount++] = 9; 
+								strTxBuffer[nTxByteCount++] = 9; 
 								nIO = (int)nTargetIO[0];
-								strTxBuffer[nTxInitialByteCount++] = sys.ConvNumToAsc(nIO,0);
+								strTxBuffer[nTxByteCount++] = sys.ConvNumToAsc(nIO,0);
 							}
 							nTargetIO.RemoveAt(0);
 						}
@@ -1070,9 +1070,9 @@ namespace XConsole
 						{
 							if((int)nTargetCh[0]>=0)
 							{
-								strTxBuffer[nTxInitialByteCount++] = 10; 
+								strTxBuffer[nTxByteCount++] = 10; 
 								nCh = (int)nTargetCh[0];
-								strTxBuffer[nTxInitialByteCount++] = sys.ConvNumToAsc(nCh,0);
+								strTxBuffer[nTxByteCount++] = sys.ConvNumToAsc(nCh,0);
 							}
 							nTargetCh.RemoveAt(0);
 						}
@@ -1080,9 +1080,9 @@ namespace XConsole
 						{
 							if((int)nTargetAux[0]>=0)
 							{
-								strTxBuffer[nTxInitialByteCount++] = 11; 
+								strTxBuffer[nTxByteCount++] = 11; 
 								nAux = (int)nTargetAux[0];
-								strTxBuffer[nTxInitialByteCount++] = sys.ConvNumToAsc(nAux,0);
+								strTxBuffer[nTxByteCount++] = sys.ConvNumToAsc(nAux,0);
 							}
 							nTargetAux.RemoveAt(0);							
 						}
@@ -1090,9 +1090,9 @@ namespace XConsole
 						{
 							if((int)nTargetCol[0]>=0)
 							{
-								strTxBuffer[nTxInitialByteCount++] = 12; 
+								strTxBuffer[nTxByteCount++] = 12; 
 								nCol = (int)nTargetCol[0];
-								strTxBuffer[nTxInitialByteCount++] = sys.ConvNumToAsc(nCol,0);
+								strTxBuffer[nTxByteCount++] = sys.ConvNumToAsc(nCol,0);
 							}
 							nTargetCol.RemoveAt(0);
 						}
@@ -1103,10 +1103,10 @@ namespace XConsole
 								if((int)nTargetDat[0]>=0)
 									{
 										strDat = sys.ConvNumToAscStr((int)nTargetDat[0]);
-										strTxBuffer[nTxInitialByteCount++] = (byte)(16+strDat.Length-1);
+										strTxBuffer[nTxByteCount++] = (byte)(16+strDat.Length-1);
 										for(i=0;i<strDat.Length;i++)
 										{
-											strTxBuffer[nTxInitialByteCount++] = (byte)strDat[i];
+											strTxBuffer[nTxByteCount++] = (byte)strDat[i];
 										}
 									}
 								else
@@ -1116,27 +1116,27 @@ namespace XConsole
 										if(nVal>=0)
 										{
 											strDat = sys.ConvNumToAscStr(nVal);
-											strTxBuffer[nTxInitialByteCount++] = (byte)(16+strDat.Length-1);
+											strTxBuffer[nTxByteCount++] = (byte)(16+strDat.Length-1);
 											for(i=0;i<strDat.Length;i++)
 											{
-												strTxBuffer[nTxInitialByteCount++] = (byte)strDat[i];
+												strTxBuffer[nTxByteCount++] = (byte)strDat[i];
 											}
 										}
 									}
 								nTargetDat.RemoveAt(0);
 							}
 						}
-						strTxBuffer[nTxInitialByteCount++] = 0x1F;
+						strTxBuffer[nTxByteCount++] = 0x1F;
 				}
 				i=0;
 				c = 0;
-				for(i=0;i<nTxInitialByteCount;i++)
+				for(i=0;i<nTxByteCount;i++)
 				{
 					c += strTxBuffer[i];
 				}
-				strTxBuffer[nTxInitialByteCount++] = sys.ConvNumToAsc(c,0);
-				strTxBuffer[nTxInitialByteCount++] = 2;
-			port[nDev].TxAdd(strTxBuffer,nTxInitialByteCount);
+				strTxBuffer[nTxByteCount++] = sys.ConvNumToAsc(c,0);
+				strTxBuffer[nTxByteCount++] = 2;
+			port[nDev].TxAdd(strTxBuffer,nTxByteCount);
 		}
 
 
