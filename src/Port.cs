@@ -10,7 +10,7 @@ using System.Windows.Forms;
 
 namespace XConsole
 {
-	// The program's link to one DSP device (shared/PROTOCOL.md): frames go out through TxAdd; what comes
+	// The program's link to one DSP device: frames go out through TxAdd; what comes
 	// back is parsed on a background thread and applied to Doc on the UI thread
 	public class Port
 	{

@@ -1,5 +1,5 @@
-// A STAND-IN for the DSP device, which is a host that can't be had here. It speaks the device link of
-// shared/PROTOCOL.md on loopback so that XConsole can find it, connect to it and edit it; it is not the
+// A STAND-IN for the DSP device, which is a host that can't be had here. It speaks XConsole's device link
+// (src/Port.cs) on loopback so that XConsole can find it, connect to it and edit it; it is not the
 // device's firmware. Options, commands and meters: README.md beside this file.
 using System;
 using System.Collections.Generic;
